@@ -1,0 +1,226 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Jalrebex.Selmenex.Shared.Xamarin.ViewModel;
+using Jalrebex.Selmenex.ViewModel;
+using Jalrebex.Selmenex.Domain.Sqlite;
+using Jalrebex.Selmenex.Resx;
+using Jalrebex.Selmenex.Domain;
+using Jalrebex.Selmenex.Domain.Extensions;
+using Acr.UserDialogs;
+using Xamarin.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using Jalrebex.Application.Document;
+using Jalrebex.Selmenex.Domain.Model;
+
+namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
+{
+    /// <summary>
+    /// Screen for answering the vehicle inspection questions of the chosen headers, saving the
+    /// answers and building near-miss (CloseCall) records from the inspection.
+    /// </summary>
+    public class VehicleInspectionQuestionsListViewModel : ProjectBaseViewModel
+    {
+        private List<VehicleInspectionAnswer> _Vehicleinspectionanswers;
+        public List<Domain.Model.VIQuestionConfig> _VIQuestionConfig;
+        private List<CloseCall> _closeCalls;
+        private Selmenex.Domain.Sqlite.VehicleInspection _VehicleInspection;
+        private Selmenex.Core.Controllers.IVehicleInspectionController _viController;
+
+        public VehicleInspectionQuestionsListViewModel() : base()
+        {
+            _Vehicleinspectionanswers = new List<VehicleInspectionAnswer>();
+            _closeCalls = new List<CloseCall>();
+            _viController = StartUp.ServiceProvider.GetService<Core.Controllers.IVehicleInspectionController>();
+        }
+
+        public List<VehicleInspectionAnswer> VehicleInspectionAnswers
+        {
+            get => _Vehicleinspectionanswers;
+            set
+            {
+                if (_Vehicleinspectionanswers == value)
+                    return;
+
+                _Vehicleinspectionanswers = value;
+                OnPropertyChanged(nameof(VehicleInspectionAnswers));
+            }
+        }
+
+        public List<Domain.Model.VIQuestionConfig> VIQuestionConfigs
+        {
+            get => _VIQuestionConfig;
+            set
+            {
+                if (_VIQuestionConfig == value)
+                    return;
+
+                _VIQuestionConfig = value;
+                OnPropertyChanged("SIHeaders");
+            }
+        }
+
+        public List<CloseCall> VICloseCalls
+        {
+            get => _closeCalls;
+            set
+            {
+                if (_closeCalls == value)
+                    return;
+
+                _closeCalls = value;
+                OnPropertyChanged("VICloseCalls");
+            }
+        }
+
+        /// <summary>
+        /// The order matters: the inspection and divisions must be loaded before a near-miss can be
+        /// built from them, and the questions are built before any saved answers are loaded. An id
+        /// of 0 means a new inspection, so no answers are fetched.
+        /// </summary>
+        public async Task Configure(int id, List<int> headersIds)
+        {
+            _VehicleInspection = await _viController.GetById(id);
+            await this.GetDivisions();
+
+            await GetVIQuestions(headersIds);
+
+            if (id == 0)
+                ManageNew();
+            else
+                await ManageEdit(id);
+        }
+
+        private void ManageNew()
+        {
+        }
+
+        private async Task ManageEdit(int id)
+        {
+            VehicleInspectionAnswers = await _viController.GetAnswersById(id);
+        }
+
+        /// <summary>
+        /// Answers with an id below 1 have never been stored and are added. All others are updated.
+        /// An empty answer list saves nothing.
+        /// </summary>
+        public async Task Save()
+        {
+            foreach (var item in _Vehicleinspectionanswers)
+            {
+                if (item.VehicleInspectionAnswerId < 1)
+                {
+                    await _viController.Add(item);
+                }
+                else
+                {
+                    await _viController.Update(item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds one VIQuestionConfig per header–question link. The field is replaced directly, so
+        /// no change notification is raised for the new list. Headers come in the order of the
+        /// entity items, not the order of headersIds.
+        /// </summary>
+        private async Task GetVIQuestions(List<int> headersIds)
+        {
+            _VIQuestionConfig = new List<VIQuestionConfig>();
+
+            // Get from Relationship which Headers do we need to query
+            var headerDescriptions = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "viquestionheader").Items.Where(t => headersIds.Contains(int.Parse(t.Identity)));
+
+            // Relationship to Questions
+            var ViHeaderRelationship = App.DataContainer.ApplicationDocument.Relationships.FirstOrDefault(p => p.Name == "viquestionheader->viquestion")?.Items;
+
+            // All the Questions
+            var allVIQuestions = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "viquestion").Items;
+
+            foreach (var header in headerDescriptions)
+            {
+
+                // Joins the relationship links of this header to the question entities by
+                // identity. A link with no matching question yields nothing.
+                var questions = ViHeaderRelationship.Where(m => m.LeftIdentity == header.Identity).Select(headerqs => allVIQuestions.Where(u => u.Identity == headerqs.RightIdentity)).SelectMany(t => t);
+
+                foreach (var s in questions)
+                {
+                    // Get the configId from this Relationship relationship on ViHeaderRelationship
+                    int configId = int.Parse(ViHeaderRelationship.FirstOrDefault(p => p.LeftIdentity == header.Identity && p.RightIdentity == s.Identity).Identity);
+
+                    int headerId = int.Parse(header.Identity);
+                    int questionId = int.Parse(s.Identity);
+                    VIQuestionConfigs.Add(new VIQuestionConfig
+                    {
+                        ConfigId = configId,
+                        HeaderId = headerId,
+                        QuestionId = questionId,
+                        QuestionDescription = s.Description,
+                        HeaderDescription = header.Description
+                    });
+                }
+            }
+        }
+
+        /// <summary>
+        /// Builds a near-miss from the loaded inspection. It needs Configure to have run so that
+        /// _VehicleInspection and Divisions are set.
+        /// </summary>
+        private async Task CreateCloseCallFromInspection(string ccDetail)
+        {
+
+            Division division = Divisions.FirstOrDefault(p => p.Id == _VehicleInspection.DivisionId);
+
+            List<DescribedEntityDto> siteTypes = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "sitetype").Items;
+
+            CloseCall cc = new CloseCall
+            {
+                EventDate = DateTime.Parse(_VehicleInspection.InspectionDate).ToString("O"),
+                EventTime = DateTime.Parse(_VehicleInspection.InspectionDate).ToString("t"),
+                Description = ccDetail,
+                Division = division.Description,
+                Project = division.Projects.FirstOrDefault(p => p.Id == _VehicleInspection.ProjectId).Description,
+                Status = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "resolutionstatus").Items.First().Description,
+                TimeZone = _VehicleInspection.TimeZone,
+                UniqueId = Guid.NewGuid().ToString(),
+                Resolution = string.Empty,
+                Latitude = string.Empty,
+                Longtitude = string.Empty,
+                Accuracy = string.Empty,
+                Location = "Vehicle Inspection",
+                SiteType = siteTypes.FirstOrDefault(s => s.Description.ToLower() == AppResources.TxtNotEnoughInformation.ToLower()).Description
+            };
+
+            VICloseCalls.Add(cc);
+        }
+
+        private string GetCCDescription(string ccDetail, VehicleInspectionAnswer sia)
+        {
+            // Find the Question and Comments and set them in the CC Description :
+
+            return ConCatDescription(ccDetail, sia);
+        }
+
+        private string ConCatDescription(string ccDetail, VehicleInspectionAnswer sia)
+        {
+            // The answer's ConfigId is matched against the question identity.
+            string viquestion = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "viquestion").Items.First(x => x.Identity == sia.ConfigId.ToString()).Description;
+
+            // Trim removes the trailing newline, and also the leading space when ccDetail is
+            // empty. For example, "" with question "Tyres" and comment "worn" gives "Tyres - No
+            // (worn)", with "No" taken from the TxtNo resource.
+            return (ccDetail + " " + viquestion + " - " + AppResources.TxtNo + $" ({sia.Comments})" + Environment.NewLine).Trim();
+        }
+
+        private async Task CreateCloseCalls(string ccDetail)
+        {
+            await CreateCloseCallFromInspection(ccDetail);
+
+            foreach (var cc in VICloseCalls)
+            {
+            }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using Jalrebex.Selmenex.Core.ConnectionServices;
+using Jalrebex.Selmenex.Core.QueryServices;
+using Jalrebex.Selmenex.Domain.Sqlite;
+using SQLite;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Jalrebex.Selmenex.QueryServices
+{
+    /// <summary>
+    /// Async reads of locally stored safety conversations.
+    /// </summary>
+    public class SafetyConversationQueryService : ISafetyConversationQueryService
+    {
+        private readonly ISafetyConversationConnection _connection;
+
+        public SafetyConversationQueryService(ISafetyConversationConnection connection)
+        {
+            this._connection = connection;
+        }
+
+        public async Task<List<SafetyConversation>> GetAllMySafetyConversations()
+        {
+            var results = await this._connection.GetConnection().Table<SafetyConversation>().ToListAsync();
+            return results;
+        }
+
+        public async Task<SafetyConversation> GetSafetyConversationById(int id)
+        {
+            // Keyed on SafetyConversationId; null when none matches.
+            var results = await _connection.GetConnection().Table<SafetyConversation>().Where(sc => sc.SafetyConversationId == id)
+                .FirstOrDefaultAsync();
+
+            return results;
+        }
+
+        /// <summary>
+        /// True only when at least one conversation is stored, found by a full count.
+        /// </summary>
+        public async Task<bool> Any()
+        {
+            var count = await Count();
+
+            return count > 0;
+        }
+
+        public async Task<int> Count()
+        {
+            var results = await _connection.GetConnection().Table<SafetyConversation>().CountAsync();
+            return results;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Jalrebex.Portable.Shared
+{
+    /// <summary>
+    /// Authentication scheme for the application connection.
+    /// </summary>
+    public enum AuthenticationType
+    {
+        None,
+        Basic,
+        NTLM
+    }
+}
