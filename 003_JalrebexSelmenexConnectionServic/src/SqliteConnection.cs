@@ -49,7 +49,7 @@ namespace Jalrebex.Selmenex.ConnectionServices
         {
             if (string.IsNullOrWhiteSpace(connectionString))
             {
-                throw new ArgumentException("C", nameof(connectionString));
+                throw new ArgumentException("The connection string is missing", nameof(connectionString));
             }
 
             // The second argument is SQLite-net's storeDateTimeAsTicks option.

@@ -143,13 +143,9 @@ namespace Jalrebex.Selmenex.Controllers
             }
             return items;
         }
-        /// <summary>
-        /// typeId does not reach the query, so the result is the same as
-        /// GetSafetyExchangeBehavioursById.
-        /// </summary>
         public async Task<List<SafetyExchangeBehaviour>> GetSafetyExchangeBehavioursByIdAndTypeId(int id, int typeId)
         {
-            var items = await _safetyExchangeQueryService.GetSafetyExchangeBehavioursBySafetyExchangeId(id);
+            var items = await _safetyExchangeQueryService.GetSafetyExchangeBehavioursBySafetyExchangeIdAndTypeId(id, typeId);
             if (items == null)
             {
                 items = new List<SafetyExchangeBehaviour>();

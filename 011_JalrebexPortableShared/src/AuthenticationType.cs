@@ -7,6 +7,14 @@ namespace Jalrebex.Portable.Shared
     {
         None,
         Basic,
-        NTLM
+        NTLM,
+        Selmenex,
+        ActiveDirectory,
+        AdfsSelfRegistered,
+        Anonymous,
+        Legacy,
+        SSO,
+        SELMENEXAuthorizationController,
+        MicrosoftEntraB2C
     }
 }

@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace Jalrebex.Selmenex.Core.Authentication.Controllers
+{
+    public interface IAccountValidationController
+    {
+        Task<bool> ValidateUserAccount(string username);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Jalrebex.Selmenex.Core.ConnectionServices
+{
+    public interface IConnection<T>
+    {
+        T GetConnection();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Jalrebex.Selmenex.Core.ConnectionServices
+{
+    public interface ILoad
+    {
+        void Load();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Jalrebex.Selmenex.Core.ConnectionServices
+{
+    public interface ISqliteConnection
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using SQLite;
+
+namespace Jalrebex.Selmenex.Core.ConnectionServices
+{
+    public interface IStarterBriefConnection : IConnection<SQLiteAsyncConnection>
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Jalrebex.Selmenex.Core.Controllers
+{
+    public interface IDataStoreController
+    {
+        void UpdateStoredFromInstalled();
+    }
+}

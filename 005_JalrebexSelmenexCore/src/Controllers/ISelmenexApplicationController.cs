@@ -1,0 +1,7 @@
+namespace Jalrebex.Selmenex.Core.Controllers
+{
+    public interface ISelmenexApplicationController
+    {
+        void Start();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Jalrebex.Selmenex.Domain
+{
+    public class DescribedEntity : Jalrebex.Portable.Shared.Structures.DescribedEntity, IDescribedEntity
+    {
+    }
+}

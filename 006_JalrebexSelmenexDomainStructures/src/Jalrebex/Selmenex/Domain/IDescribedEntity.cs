@@ -1,0 +1,6 @@
+namespace Jalrebex.Selmenex.Domain
+{
+    public interface IDescribedEntity : Jalrebex.Portable.Shared.IDescribedEntity
+    {
+    }
+}
