@@ -22,7 +22,7 @@ using Xamarin.Forms;
 
 namespace Jalrebex.Selmenex
 {
-    public partial class App : Application
+    public partial class App : Xamarin.Forms.Application
     {
         private static ProfileDatabase _profileDb;
         public static RootPage homeView;
@@ -92,6 +92,8 @@ namespace Jalrebex.Selmenex
                     Profile = p.Profile;
 
                     DataContainer = StartUp.ServiceProvider.GetService<IDataContainer>();
+                    // Created at start-up before any profile was loaded.
+                    DataContainer.UpdateProfile(Profile);
 
                     // Fresh setting and configuration objects are made on every load, before the
                     // authentication type is written onto the setting.

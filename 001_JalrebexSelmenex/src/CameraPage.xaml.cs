@@ -2,7 +2,6 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Jalrebex.Selmenex.Domain.Sqlite;
-using Jalrebex.Selmenex.Launcher;
 using Jalrebex.Selmenex.ViewModel;
 using Xamarin.Essentials;
 using Xamarin.CommunityToolkit;

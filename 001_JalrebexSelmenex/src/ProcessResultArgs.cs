@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Jalrebex.Selmenex.Extensions;
-using Jalrebex.Selmenex.Notifications;
-using Jalrebex.Selmenex.Notifications.Passengers;
-using Jalrebex.Selmenex.Notifications.Senders;
 using Jalrebex.Portable.Shared;
 
 namespace Jalrebex.Selmenex

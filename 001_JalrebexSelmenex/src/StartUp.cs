@@ -8,7 +8,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
-using Jalrebex.Selmenex.Validation;
 
 namespace Jalrebex.Selmenex
 {
@@ -96,7 +95,7 @@ namespace Jalrebex.Selmenex
             services.AddSingleton(s => ServiceProvider);
             // ServiceProvider is already set when this runs, because the controller is first
             // resolved in BuildServices after the property is assigned.
-            services.AddSingleton<ISelmenexApplicationController>(s => new SelmenexApplicationController(ServiceProvider, App.DataContainer, s.GetService<ILogger>()));
+            services.AddSingleton<ISelmenexApplicationController>(s => new SelmenexApplicationController(ServiceProvider, s.GetService<Core.IDataContainer>(), s.GetService<ILogger>()));
 
             ServiceCollectionExtension.AddApplicationDocumentControllers(services);
             ServiceCollectionExtension.AddQueryServices(services);

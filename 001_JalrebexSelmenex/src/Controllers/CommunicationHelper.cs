@@ -6,9 +6,6 @@ using Jalrebex.Selmenex.Core.Controllers;
 using Jalrebex.Selmenex.Domain.Helpers;
 using Jalrebex.Selmenex.Dto;
 using Jalrebex.Selmenex.Domain.Structures;
-using Jalrebex.Selmenex.Dto.Audits;
-using Jalrebex.Selmenex.Dto.SafetyObservation;
-using Jalrebex.Selmenex.Dto.Settings;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using System;
@@ -23,7 +20,6 @@ using System.Xml.Linq;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
 using System.Runtime.Serialization;
-using Jalrebex.Selmenex.Domain.Models;
 
 namespace Jalrebex.Selmenex.Controllers
 {

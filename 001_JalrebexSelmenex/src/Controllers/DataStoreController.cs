@@ -11,7 +11,6 @@ using Jalrebex.Selmenex.AppCentreAnalytics;
 using Jalrebex.Selmenex.Helpers;
 using Jalrebex.Selmenex.Services;
 using Microsoft.Extensions.Logging;
-using Jalrebex.Selmenex.Domain.Enumerations;
 
 namespace Jalrebex.Selmenex.Controllers
 {
@@ -40,7 +39,10 @@ namespace Jalrebex.Selmenex.Controllers
                 "SafetyInspections2.db",
                 "BestPractice4.db",
                 "VehicleInspections1.db",
-                "Innovation1.db"
+                "Innovation1.db",
+                "SafetyBrief3.db",
+                "StarterBrief2.db",
+                "SafetyExchange2.db"
             };
         }
 

@@ -1,7 +1,6 @@
 using Jalrebex.Selmenex.Core.Authentication.Controllers;
 using Jalrebex.Selmenex.Core.Controllers;
 using Jalrebex.Selmenex.Domain.Structures;
-using Jalrebex.Selmenex.Domain.Validation.Rules;
 using Jalrebex.Selmenex.Resx;
 using Microsoft.Extensions.DependencyInjection;
 

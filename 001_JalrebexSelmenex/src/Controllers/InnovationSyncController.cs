@@ -1,7 +1,6 @@
 using Jalrebex.Selmenex.Core.Authentication.Controllers;
 using Jalrebex.Selmenex.Core.Controllers;
 using Jalrebex.Selmenex.Domain.Structures;
-using Jalrebex.Selmenex.Domain.Validation.Rules;
 using Jalrebex.Selmenex.Resx;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -25,8 +24,7 @@ namespace Jalrebex.Selmenex.Controllers
                 Add(new ConnectionTest(new UploadInnovation(communicationHelper, _profile) { Index = index + 1, Name = "4", CanContinue = false }) { Text = AppResources.TxtUploadingInnovations });
                 return;
             }
-            // This step is given index + 1 with name "3", so it leaves the slot at Count unused.
-            Add(new ConnectionTest(new UploadInnovation(communicationHelper, _profile) { Index = index + 1, Name = "3", CanContinue = false }) { Text = AppResources.TxtUploadingInnovations });
+            Add(new ConnectionTest(new UploadInnovation(communicationHelper, _profile) { Index = index, Name = "3", CanContinue = false }) { Text = AppResources.TxtUploadingInnovations });
         }
 
     }

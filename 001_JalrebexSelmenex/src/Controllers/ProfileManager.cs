@@ -5,23 +5,16 @@ using Jalrebex.Selmenex.Core.Authentication.Controllers;
 using Jalrebex.Selmenex.Core.Constants;
 using Jalrebex.Selmenex.Core.Controllers;
 using Jalrebex.Selmenex.Dto;
-using Jalrebex.Selmenex.Dto.Builders;
 using Jalrebex.Selmenex.Helpers;
 using Jalrebex.Selmenex.Manager;
 using Jalrebex.Selmenex.QueryServices;
-using Jalrebex.Selmenex.Webservices.Clients;
-using Jalrebex.Selmenex.Webservices.Helpers;
-using Jalrebex.Selmenex.Webservices.ServiceBuilders;
 using Jalrebex.Portable.Shared.interfaces;
 using Security = Jalrebex.Selmenex.Core.Constants.Security;
 using Jalrebex.Selmenex.URIWrappers;
 using Microsoft.Extensions.DependencyInjection;
 using Jalrebex.Selmenex.Domain.Structures;
 using Jalrebex.Selmenex.Extensions;
-using Jalrebex.Selmenex.Domain.Structures.Builders;
 using Jalrebex.Selmenex.DependancyInterfaces;
-using Jalrebex.Selmenex.Domain.Enumerations;
-using Jalrebex.Selmenex.Validation;
 using Jalrebex.Selmenex.Services;
 
 namespace Jalrebex.Selmenex.Controllers

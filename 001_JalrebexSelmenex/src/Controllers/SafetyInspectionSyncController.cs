@@ -20,9 +20,7 @@ namespace Jalrebex.Selmenex.Controllers
 
                 Add(connectionTest3);
 
-                // Both steps added here use Index = itemCount, which is 2. The Name still
-                // distinguishes them as "3" and "4".
-                var connectionTest4 = new ConnectionTest(new UploadSafetyInspection(communicationHelper, _profile) { Index = itemCount, Name = "4", CanContinue = false });
+                var connectionTest4 = new ConnectionTest(new UploadSafetyInspection(communicationHelper, _profile) { Index = itemCount + 1, Name = "4", CanContinue = false });
                 connectionTest4.Text = AppResources.TxtUploadingSafetyInspections;
 
                 Add(connectionTest4);

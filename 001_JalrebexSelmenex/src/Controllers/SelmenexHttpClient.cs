@@ -121,6 +121,8 @@ namespace Jalrebex.Selmenex.Controllers
 
         private void AddAuthorizationHeader(Profile profile)
         {
+            // These calls go out without a token, so one left by an earlier call is dropped.
+            _client.DefaultRequestHeaders.Authorization = null;
         }
 
         /// <summary>

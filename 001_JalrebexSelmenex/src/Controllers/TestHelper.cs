@@ -13,15 +13,12 @@ using System.Text;
 using System.IO;
 using System.Collections.Generic;
 using Jalrebex.Selmenex.Core.Controllers;
-using Jalrebex.Selmenex.Domain.Enumerations;
 using System.Runtime.Serialization;
-using Jalrebex.Selmenex.Core.Serialisation;
 using Jalrebex.Selmenex.URIWrappers;
 using System.Xml;
 using System.Net.Http.Headers;
 using Jalrebex.Selmenex.DependancyInterfaces;
 using Jalrebex.Selmenex.Helpers;
-using Jalrebex.Selmenex.Validation;
 using System.Linq;
 using Jalrebex.Selmenex.Domain.Structures;
 using Jalrebex.Selmenex.Domain.Helpers;
@@ -53,7 +50,7 @@ namespace Jalrebex.Selmenex.Controllers
             // Collects the steps reached and is sent with any tracked error, so a failure shows
             // how far the call got.
             var log = "";
-            var uri = new Uri(profile.BuildServiceUrlV2(Navigation.ServiceInfoV2));
+            var uri = new Uri(profile.BuildServiceUrlV2(Navigation.ServiceInfoV2, true));
             log = $"{log}; {uri}";
             var message = new HttpRequestMessage(HttpMethod.Get, uri.ToString());
 

@@ -6,6 +6,7 @@ using Jalrebex.Selmenex.Core;
 using Jalrebex.Selmenex.Core.Controllers;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.Domain.Structures;
+using Profile = Jalrebex.Selmenex.Domain.Structures.Profile;
 using Jalrebex.Selmenex.Extensions;
 using Jalrebex.Portable.Shared.interfaces;
 using Microsoft.Extensions.DependencyInjection;
@@ -83,7 +84,7 @@ namespace Jalrebex.Selmenex.Controllers
                 // store lookups before the upload.
                 var images = await _closeCallController.GetAllImagesByCC(item.CloseCallId);
                 var featureLSRs = await _closeCallController.GetAllFeatureLsrsPerCc(item.CloseCallId);
-                var cc = item.ToDtoV2(images, featureLSRs, App.Profile, _dataContainer);
+                var cc = item.ToDtoV2(images, featureLSRs, _profile, _dataContainer);
                 closeCalls.CloseCalls.Add(cc);
             }
             return closeCalls;

@@ -6,6 +6,7 @@ using Jalrebex.Selmenex.Core;
 using Jalrebex.Selmenex.Core.Controllers;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.Domain.Structures;
+using Profile = Jalrebex.Selmenex.Domain.Structures.Profile;
 using Jalrebex.Selmenex.Extensions;
 using Jalrebex.Portable.Shared.interfaces;
 using Microsoft.Extensions.DependencyInjection;

@@ -19,7 +19,7 @@ namespace Jalrebex.Selmenex.Controllers
             Add(connectionTestLocale3);
 
             //On loading the lists updated
-            var connectionTest4 = new ConnectionTest(new ApplicationDocumentRetrieve(testHelper, _profile) { Index = itemCount, Name = "4", CanContinue = false });
+            var connectionTest4 = new ConnectionTest(new ApplicationDocumentRetrieve(testHelper, _profile) { Index = itemCount + 1, Name = "4", CanContinue = false });
             connectionTest4.Text = AppResources.TxtLoading;
 
             Add(connectionTest4);

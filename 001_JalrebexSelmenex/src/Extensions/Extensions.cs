@@ -193,7 +193,7 @@ namespace Jalrebex.Selmenex.Extensions
 
         public static void IsNullEmptyOrWhitespace(this string value, string parameter)
         {
-            if (value == null) throw new ArgumentNullException(parameter);
+            if (string.IsNullOrWhiteSpace(value)) throw new ArgumentNullException(parameter);
         }
 
         public static int GetKey(this IDictionary<string, string> dictionary, string key, int defaultValue = -1)
@@ -303,7 +303,7 @@ namespace Jalrebex.Selmenex.Extensions
             var domain = "";
             // The UPN is the user name in upper case with a fixed suffix. It stays "" when there
             // is no user name.
-            if (source.UserName != null) domain = source.UserName.ToUpper() + "@jalrebex.com";
+            if (source.UserName != null) domain = source.UserName.ToUpper() + AppConfig.UpnDomain;
             return new Jalrebex.Selmenex.Domain.Structures.Profile
             {
                 UserName = source.UserName,
@@ -348,12 +348,12 @@ namespace Jalrebex.Selmenex.Extensions
             };
         }
 
-        public static Jalrebex.Selmenex.Domain.Structures.Profile Clone(this Jalrebex.Selmenex.Domain.Structures.Profile source)
+        public static T Clone<T>(this T source) where T : Jalrebex.Selmenex.Domain.Structures.Profile, new()
         {
-            var target = new Jalrebex.Selmenex.Domain.Structures.Profile();
+            var target = new T();
             // Copies into a fresh profile, so the result shares no profile instance with the
             // source.
-            return source.Clone(target);
+            return (T)source.Clone(target);
         }
 
         public static bool AreEqual(this Jalrebex.Selmenex.Domain.Structures.Profile source, Jalrebex.Selmenex.Domain.Structures.Profile other)

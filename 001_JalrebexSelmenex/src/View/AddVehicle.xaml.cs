@@ -1,5 +1,4 @@
 using Jalrebex.Selmenex.Helpers;
-using Jalrebex.Selmenex.Resources;
 using Jalrebex.Selmenex.ViewModel.Common;
 using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;

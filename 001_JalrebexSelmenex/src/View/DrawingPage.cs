@@ -13,6 +13,7 @@ using Xamarin.Forms;
 
 namespace Jalrebex.Selmenex.View
 {
+    using Application = Xamarin.Forms.Application;
     /// <summary>
     /// Modal page that shows a photo under a drawable overlay. An image whose id is 0 gets a save
     /// button, and any other id gets a delete button.

@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using Jalrebex.Selmenex.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,5 +1,6 @@
 namespace Jalrebex.Selmenex.ViewModel
 {
+    using Application = Xamarin.Forms.Application;
     #region Using...
     using System;
     using System.Collections.Generic;

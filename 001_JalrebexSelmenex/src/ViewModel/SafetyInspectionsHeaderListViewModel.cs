@@ -95,7 +95,7 @@ namespace Jalrebex.Selmenex.ViewModel
             _siheaders = new List<DescribedEntityDto>();
 
             // Fetch the entity
-            var item = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == nameof(siquestionheader));
+            var item = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "siquestionheader");
 
             // If we have one then move onto the item
             if (item != null)

@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Jalrebex.Selmenex.Dto.Aura;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.ViewModel.BestPractice;
 

@@ -5,10 +5,7 @@ using FFImageLoading.Forms;
 using System;
 using System.IO;
 using Xamarin.Forms;
-using Jalrebex.Selmenex.Dto.Aura;
 using Jalrebex.Selmenex.Helpers;
-using Jalrebex.Selmenex.Helpers.DrawingControl;
-using Jalrebex.Selmenex.ViewModel.MySite;
 using Jalrebex.Selmenex.ViewModel.Common;
 
 using Microsoft.Extensions.DependencyInjection;
@@ -17,6 +14,7 @@ using Jalrebex.Selmenex.Domain.Sqlite;
 
 namespace Jalrebex.Selmenex.View.BestPractice
 {
+    using Application = Xamarin.Forms.Application;
     /// <summary>
     /// Modal, full-screen page that lays a drawing surface over a photo. An unsaved image
     /// (FeatureImageId 0) gets a save button, and a stored one gets a delete button instead.

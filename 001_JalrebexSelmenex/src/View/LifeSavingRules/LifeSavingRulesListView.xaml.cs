@@ -1,10 +1,8 @@
 using Jalrebex.Selmenex.ViewModel.LifeSavingRules;
 using System;
-using static Jalrebex.Selmenex.Constants;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Jalrebex.Selmenex.ViewModel;
-using Jalrebex.Selmenex.Localization;
 using System.Collections.Generic;
 using Jalrebex.Selmenex.Dto;
 using Jalrebex.Selmenex;

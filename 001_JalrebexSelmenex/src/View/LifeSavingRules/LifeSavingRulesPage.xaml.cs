@@ -1,4 +1,3 @@
-using Jalrebex.Selmenex.View.Base;
 using Jalrebex.Selmenex.ViewModel.LifeSavingRules;
 using Jalrebex.Portable.Shared;
 using Rg.Plugins.Popup.Services;

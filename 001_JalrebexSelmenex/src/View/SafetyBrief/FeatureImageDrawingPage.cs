@@ -11,6 +11,7 @@ using Jalrebex.Selmenex.Domain.Sqlite;
 
 namespace Jalrebex.Selmenex.View.SafetyBrief
 {
+    using Application = Xamarin.Forms.Application;
     /// <summary>
     /// Ajoute l'image souhaitée a la tâche
     /// </summary>

@@ -10,6 +10,7 @@ using Xamarin.Forms.Xaml;
 
 namespace Jalrebex.Selmenex.View.SafetyExchanges
 {
+    using Application = Xamarin.Forms.Application;
     /// <summary>
     /// Full-screen modal page showing a photo with a drawing layer, offering cancel plus either
     /// save or delete.

@@ -1,4 +1,3 @@
-using Jalrebex.Selmenex.Interfaces;
 using Jalrebex.Selmenex.Resx;
 using Jalrebex.Selmenex.View.Popups;
 using Jalrebex.Selmenex.ViewModel.Popups;

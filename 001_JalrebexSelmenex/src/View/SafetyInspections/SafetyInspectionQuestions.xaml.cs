@@ -297,7 +297,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                 StyleId = $"header={id}",
                 Margin = new Thickness(5, 5, 5, 10),
                 Text = description,
-                Style = (Style)Application.Current.Resources["DarkOrangeMediumBoldStyle"]
+                Style = (Style)Xamarin.Forms.Application.Current.Resources["DarkOrangeMediumBoldStyle"]
             };
 
             return tb;

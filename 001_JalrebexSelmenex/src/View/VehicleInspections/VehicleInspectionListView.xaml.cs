@@ -1,5 +1,4 @@
 using Jalrebex.Selmenex.Controllers;
-using Jalrebex.Selmenex.Core.Services;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.ViewModel.VehicleInspections;
 using System;

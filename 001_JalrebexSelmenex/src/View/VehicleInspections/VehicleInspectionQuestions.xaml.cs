@@ -320,7 +320,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                 StyleId = $"header={id}",
                 Margin = new Thickness(5, 5, 5, 10),
                 Text = description,
-                Style = (Style)Application.Current.Resources["DarkOrangeMediumBoldStyle"]
+                Style = (Style)Xamarin.Forms.Application.Current.Resources["DarkOrangeMediumBoldStyle"]
             };
             return headerLabel;
         }

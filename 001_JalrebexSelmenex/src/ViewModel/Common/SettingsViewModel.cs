@@ -244,6 +244,11 @@ public class SettingsViewModel : Jalrebex.Selmenex.Shared.Xamarin.ViewModel.Proj
         }
     }
 
+    public async void UpdateProjectDefault()
+    {
+        await _configController.SetValue(DbConstants.ConfigDb.DefaultProject, SelectedProject);
+    }
+
     private async Task SetUpComboBoxes()
     {
         await GetDivisions();
@@ -404,11 +409,8 @@ public class SettingsViewModel : Jalrebex.Selmenex.Shared.Xamarin.ViewModel.Proj
 
     private void ShowHideDefaultContent()
     {
-        // The section's current rendered height is captured before it is collapsed to zero. When
-        // expanding, Height is read from the collapsed layout, so the value restored depends on
-        // the layout's current size.
+        // Collapsing sets the height to zero; expanding unsets it so the section sizes to its content.
         var sl = _parent.FindByName("slDefaultContent") as StackLayout;
-        var expHeight = sl.Height;
 
         if (IsDefaultExpanded)
         {
@@ -418,7 +420,7 @@ public class SettingsViewModel : Jalrebex.Selmenex.Shared.Xamarin.ViewModel.Proj
         }
         else
         {
-            sl.HeightRequest = expHeight;
+            sl.HeightRequest = -1;
             IsDefaultExpanded = true;
             DefaultHeaderSource = "appbar_expandarrow.png";
         }
@@ -427,7 +429,6 @@ public class SettingsViewModel : Jalrebex.Selmenex.Shared.Xamarin.ViewModel.Proj
     private void ShowHideVehicleContent()
     {
         var sl = _parent.FindByName("slVehicleContent") as StackLayout;
-        var expHeight = sl.Height;
 
         if (IsVehicleExpanded)
         {
@@ -437,7 +438,7 @@ public class SettingsViewModel : Jalrebex.Selmenex.Shared.Xamarin.ViewModel.Proj
         }
         else
         {
-            sl.HeightRequest = expHeight;
+            sl.HeightRequest = -1;
             IsVehicleExpanded = true;
             VehicleHeaderSource = "appbar_expandarrow.png";
         }

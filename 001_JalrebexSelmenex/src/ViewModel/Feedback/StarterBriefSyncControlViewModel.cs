@@ -97,7 +97,7 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
 
         private async void Close()
         {
-            await Application.Current.MainPage.Navigation.PopModalAsync();
+            await Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync();
         }
 
         private async Task Execute()

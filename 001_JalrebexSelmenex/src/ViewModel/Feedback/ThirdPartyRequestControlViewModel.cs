@@ -13,6 +13,7 @@ using Xamarin.Forms;
 
 namespace Jalrebex.Selmenex.ViewModel.Feedback
 {
+    using Application = Xamarin.Forms.Application;
     /// <summary>
     /// View model for the third-party request screen: shows sync steps like the other screens, and
     /// on close moves on to a confirmation or request page depending on the stored token.

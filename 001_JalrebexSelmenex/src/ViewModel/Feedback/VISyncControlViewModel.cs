@@ -6,7 +6,6 @@ using Jalrebex.Selmenex.Controllers;
 using Jalrebex.Selmenex.Dto;
 using Jalrebex.Selmenex.Model;
 using Jalrebex.Selmenex.Resx;
-using Jalrebex.Selmenex.Validation.Helpers;
 
 using Microsoft.Extensions.DependencyInjection;
 using Jalrebex.Selmenex.Helpers;

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.Core.Controllers;
-using Jalrebex.Selmenex.Core.Services;
 using System.Collections.ObjectModel;
 using Jalrebex.Selmenex.Core.Constants;
 using Jalrebex.Selmenex.Resx;

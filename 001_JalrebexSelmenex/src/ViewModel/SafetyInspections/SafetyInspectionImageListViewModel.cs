@@ -243,7 +243,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 var modalPage = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(stream)!, new FeatureImage() { ParentId = ParentSafetyInspection!.SafetyInspectionId }));
                 // Unlike the other pushes, this one goes through the main page's navigation rather
                 // than the one passed to the constructor.
-                await Application.Current!.MainPage!.Navigation.PushModalAsync(modalPage, false);
+                await Xamarin.Forms.Application.Current!.MainPage!.Navigation.PushModalAsync(modalPage, false);
             }
             else if (status != PermissionStatus.Unknown)
             {

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using Jalrebex.Selmenex.AppCentreAnalytics;
 using Jalrebex.Selmenex.Core.Constants;
 using Jalrebex.Selmenex.Core.Controllers;
-using Jalrebex.Selmenex.Core.DataObjects;
-using Jalrebex.Selmenex.Core.Messages;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.Extensions;
 using Jalrebex.Selmenex.Resx;

@@ -243,7 +243,7 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
                 // picked bytes with it.
                 var drawerPage = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(img1), new FeatureImage() { ParentId = ParentStarterBrief.Id }));
 
-                await Application.Current.MainPage.Navigation.PushModalAsync(drawerPage, false);
+                await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(drawerPage, false);
 
             }
             else if (storageStatus != PermissionStatus.Unknown)

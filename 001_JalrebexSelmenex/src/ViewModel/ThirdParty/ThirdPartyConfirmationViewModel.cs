@@ -12,7 +12,6 @@ using Jalrebex.Selmenex.Resx;
 using Jalrebex.Selmenex.Root;
 using Jalrebex.Selmenex.View;
 using Jalrebex.Portable.Shared;
-using Jalrebex.Selmenex.Domain.Record.Enums;
 using Xamarin.Forms;
 using Jalrebex.Selmenex.Core.Controllers;
 using Microsoft.Extensions.DependencyInjection;

@@ -1,5 +1,6 @@
 namespace Jalrebex.Selmenex.ViewModel.ThirdParty
 {
+    using Application = Xamarin.Forms.Application;
     #region
 
     using System;

@@ -7,7 +7,6 @@ using Jalrebex.Selmenex.ViewModel;
 using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.Resx;
 using Jalrebex.Selmenex.Domain;
-using Jalrebex.Selmenex.Domain.Extensions;
 using Acr.UserDialogs;
 using Xamarin.Forms;
 using Microsoft.Extensions.DependencyInjection;

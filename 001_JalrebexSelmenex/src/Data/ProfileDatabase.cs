@@ -1,0 +1,9 @@
+namespace Jalrebex.Selmenex.Data
+{
+    /// <summary>
+    /// The profile is kept through ProfileStorage; nothing reads this.
+    /// </summary>
+    public class ProfileDatabase
+    {
+    }
+}

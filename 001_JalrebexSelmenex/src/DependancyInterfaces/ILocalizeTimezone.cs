@@ -1,0 +1,10 @@
+namespace Jalrebex.Selmenex.DependancyInterfaces
+{
+    public interface ILocalizeTimezone
+    {
+        /// <summary>
+        /// The device time zone id.
+        /// </summary>
+        string GetTimeZone();
+    }
+}

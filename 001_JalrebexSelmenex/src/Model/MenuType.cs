@@ -1,0 +1,15 @@
+namespace Jalrebex.Selmenex.Model
+{
+    public enum MenuType
+    {
+        Dashboard,
+        LifeSavingRules,
+        Eeeee,
+        CloseCall,
+        LoneWorker,
+        DustAssessment,
+        About,
+        Settings,
+        Divisions
+    }
+}

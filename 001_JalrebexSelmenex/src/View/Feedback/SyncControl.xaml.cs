@@ -1,0 +1,36 @@
+using Jalrebex.Selmenex.ViewModel.Feedback;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Jalrebex.Selmenex.View.Feedback
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SyncControl : ContentPage
+    {
+        CCSyncControlViewModel _viewModel => BindingContext as CCSyncControlViewModel;
+        bool _started;
+
+        public SyncControl()
+        {
+            InitializeComponent();
+
+            FlowDirection = Device.FlowDirection;
+            BindingContext = new CCSyncControlViewModel();
+            // The lists reload on this message (Android only), so uploaded records leave them.
+            _viewModel.ProcessResult += (sender, args) => MessagingCenter.Send(this, "Update List");
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            // Start runs the upload, so it must not run again when the page reappears.
+            if (_started)
+            {
+                return;
+            }
+            _started = true;
+            _viewModel.Start();
+        }
+    }
+}

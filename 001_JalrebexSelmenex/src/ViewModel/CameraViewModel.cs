@@ -1,0 +1,7 @@
+namespace Jalrebex.Selmenex.ViewModel
+{
+    public class CameraViewModel : BaseViewModel
+    {
+        public int CloseCallId { get; set; }
+    }
+}
