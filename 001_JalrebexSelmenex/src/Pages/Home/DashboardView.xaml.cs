@@ -21,7 +21,6 @@ using MenuItem = Jalrebex.Selmenex.Root.MenuItem;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Jalrebex.Selmenex.Pages.Home
 {

@@ -5,7 +5,6 @@ using Jalrebex.Selmenex.Helpers;
 using Jalrebex.Selmenex.ViewModel.Common;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 
 namespace Jalrebex.Selmenex.View.SafetyExchanges

@@ -11,11 +11,9 @@ using Jalrebex.Selmenex.View.Controls;
 using Jalrebex.Selmenex.ViewModel.VehicleInspections;
 using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Jalrebex.Selmenex.View.VehicleInspections
 {
-    [XamlFilePath("View\\VehicleInspections\\VehicleInspectionQuestions.xaml")]
     public partial class VehicleInspectionQuestions : ContentPage
     {
         private int _id;

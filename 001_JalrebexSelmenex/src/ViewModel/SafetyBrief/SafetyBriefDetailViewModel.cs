@@ -27,7 +27,6 @@ using Rg.Plugins.Popup.Contracts;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 {

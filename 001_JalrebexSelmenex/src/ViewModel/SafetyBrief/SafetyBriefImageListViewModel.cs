@@ -15,7 +15,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Xamarin.Forms.Xaml;
 
 namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 {

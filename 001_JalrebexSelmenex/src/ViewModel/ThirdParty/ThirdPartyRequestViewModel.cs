@@ -49,7 +49,7 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
 
         private IProfileManager _profileManager;
 
-        private Profile _profile;
+        private Domain.Structures.Profile _profile;
 
         private string _selectedLang;
 
