@@ -74,12 +74,19 @@ namespace Android.Graphics.Drawables
     }
 }
 
+// MainActivity imports these two namespaces without using them; a namespace needs a type to exist.
 namespace Android.Views
 {
+    public class View
+    {
+    }
 }
 
 namespace Android.Widget
 {
+    public class Toast
+    {
+    }
 }
 
 namespace Android.App
