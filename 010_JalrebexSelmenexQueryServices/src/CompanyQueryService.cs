@@ -46,13 +46,13 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public bool Any()
         {
-            return GetConnection().Items.Any();
+            return GetConnection()?.Items.Any() == true;
         }
 
         private EntitiesNamedDto GetConnection()
         {
-            // Throws InvalidOperationException when the document has no "company" entity set.
-            return _connection.GetConnection().Entities.First(p => p.Name == "company");
+            // Null when the document has no "company" entity set yet.
+            return _connection.GetConnection()?.Entities.FirstOrDefault(p => p.Name == "company");
         }
     }
 }

@@ -173,7 +173,19 @@ namespace Xamarin.Forms.Platform.Android
             {
                 AddShown(_root, shown);
             }
+            // A popup is drawn over the page below it, which stays shown.
+            var modals = Application?.MainPage?.Navigation.ModalStack ?? new List<Page>();
+            var under = modals.Count;
+            while (under > 0 && IsPopup(modals[under - 1]))
+            {
+                under--;
+            }
+            if (under < modals.Count)
+            {
+                AddShown(under > 0 ? modals[under - 1] : Application.MainPage, shown);
+            }
             AddShown(Top(), shown);
+            shown = shown.Distinct().ToList();
             if (shown.SequenceEqual(_shown))
             {
                 return false;
@@ -189,6 +201,18 @@ namespace Xamarin.Forms.Platform.Android
                 page.SendAppearing();
             }
             return true;
+        }
+
+        static bool IsPopup(Page page)
+        {
+            for (var type = page.GetType(); type != null; type = type.BaseType)
+            {
+                if (type.FullName == "Rg.Plugins.Popup.Pages.PopupPage")
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         static Page Leaf(Page page)
@@ -272,9 +296,17 @@ namespace Xamarin.Forms.Platform.Android
             {
                 yield return button.Text;
             }
+            else if (e is Image image && image.Source is FileImageSource file)
+            {
+                yield return "(" + file.File + ")";
+            }
             else if (e is TextCell cell)
             {
                 yield return string.IsNullOrEmpty(cell.Detail) ? cell.Text : cell.Text + " - " + cell.Detail;
+                if (cell is ImageCell imageCell && imageCell.ImageSource is FileImageSource cellFile)
+                {
+                    yield return "(" + cellFile.File + ")";
+                }
             }
             else
             {
@@ -383,6 +415,7 @@ namespace Xamarin.Forms.Platform.Android
                     var index = i;
                     var cell = items[i];
                     Line(depth, Add(CellText(cell), cell, () => list.NotifyRowTapped(index, cell)));
+                    ContextMenu(cell, depth + 1);
                 }
                 return;
             }
@@ -394,7 +427,17 @@ namespace Xamarin.Forms.Platform.Android
                 {
                     var (gi, ii, cell) = (g, i, group[i]);
                     Line(depth + 1, Add(CellText(cell), cell, () => list.NotifyRowTapped(gi, ii, cell)));
+                    ContextMenu(cell, depth + 2);
                 }
+            }
+        }
+
+        // A cell's long-press menu items, each tappable.
+        static void ContextMenu(Cell cell, int depth)
+        {
+            foreach (var item in cell.ContextActions)
+            {
+                Line(depth, Add(item.Text, item, () => ((IMenuItemController)item).Activate()) + " (menu)");
             }
         }
 

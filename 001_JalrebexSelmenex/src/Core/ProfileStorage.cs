@@ -14,10 +14,12 @@ namespace Jalrebex.Selmenex.Core
         private static IProfileController ProfileController => StartUp.ServiceProvider.GetService<IProfileController>();
 
         /// <summary>
-        /// Returns the profile as stored, so it has no password and its UPN is rebuilt.
+        /// Marks the profile valid when it is complete and returns it as stored, so it has no
+        /// password and its UPN is rebuilt.
         /// </summary>
         protected async Task<Domain.Structures.Profile> Save(Domain.Structures.Profile profile)
         {
+            profile.Valid = profile.IsValid();
             var stored = profile.FromStructure();
             await ProfileController.Save(stored);
             return stored.ToStructure();

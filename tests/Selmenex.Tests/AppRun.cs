@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Xunit;
+
+namespace Selmenex.Tests
+{
+    /// <summary>
+    /// Starts the app as its users do, through the host and MainActivity on the text screen, in a process of its own,
+    /// against an in-process SelmenexServer; every run on the device (HOME) of the test that made it.
+    /// </summary>
+    public sealed class AppRun : IAsyncLifetime
+    {
+        public string Home { get; } = Path.Combine(Path.GetTempPath(), "selmenex-run-" + Guid.NewGuid().ToString("N"));
+        public string Store => Path.Combine(Home, "store");
+        public WebApplication Server { get; private set; }
+
+        public async Task InitializeAsync()
+        {
+            Server = SelmenexServer.Server.Build(new[] { "--urls", "http://127.0.0.1:0" }, Store);
+            await Server.StartAsync();
+        }
+
+        public async Task DisposeAsync()
+        {
+            await Server.StopAsync();
+            Directory.Delete(Home, true);
+        }
+
+        /// <summary>Runs the app once with these screen commands (one per line) and returns what the screen printed.</summary>
+        public string Run(params string[] commands)
+        {
+            var root = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Selmenex.sln")))
+            {
+                root = Path.GetDirectoryName(root);
+            }
+            var configuration = new DirectoryInfo(AppContext.BaseDirectory).Parent.Name;
+            var host = Path.Combine(root, "stubs", "AndroidHost", "bin", configuration, "net10.0", "AndroidHost.dll");
+            var start = new ProcessStartInfo("dotnet", "\"" + host + "\"")
+            {
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.Environment["HOME"] = Home;
+            start.Environment["SELMENEX_SERVER"] = new Uri(Server.Urls.First()).Authority;
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
+                process.StandardInput.Close();
+                var output = process.StandardOutput.ReadToEndAsync();
+                Assert.True(process.WaitForExit(120000), "the app did not quit");
+                Assert.DoesNotContain("Unhandled exception", output.Result);
+                return output.Result;
+            }
+        }
+    }
+}
