@@ -555,7 +555,7 @@ namespace Xamarin.Forms.Platform.Android
                     var items = menu.TemplatedItems;
                     for (var i = 0; i < items.Count; i++)
                     {
-                        if (string.Equals(CellText(items[i]), args, StringComparison.OrdinalIgnoreCase))
+                        if (string.Equals(CellText(items[i]).Split(" | ")[0], args, StringComparison.OrdinalIgnoreCase))
                         {
                             menu.NotifyRowTapped(i, items[i]);
                             return 0;

@@ -254,9 +254,9 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
         }
 
         /// <summary>
-        /// The rules are appended to the existing list in place, each checked and carrying only its
-        /// ConfigId, so no LifeSavingRuleItems change notification fires. For example, 3 stored
-        /// rules give "3 " followed by TxtLsrsSelected.
+        /// The stored rules replace the list (the page reloads on every appearance), each checked
+        /// and carrying only its ConfigId. For example, 3 stored rules give "3 " followed by
+        /// TxtLsrsSelected.
         /// </summary>
         private async void PopulateLifeSavingRuleOptions()
         {
@@ -267,6 +267,7 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                 if (lsrItems.Any())
                 {
                     SelectedLsr = $"{lsrItems.Count()} {AppResources.TxtLsrsSelected}";
+                    LifeSavingRuleItems = new List<LsrItem>();
                     foreach (var item in lsrItems)
                     {
                         LifeSavingRuleItems.Add(new LsrItem

@@ -430,6 +430,8 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
                 {
                     // Shows the count of stored rules, e.g. "3" followed by the selected text.
                     SelectedLsr = $"{featurelsrs.Count()} {AppResources.TxtLsrsSelected}";
+                    // The page reloads on every appearance, so the stored rules replace the list.
+                    LifeSavingRuleItems = new List<LsrItem>();
 
                     foreach (FeatureLsr featurelsr in featurelsrs)
                     {
