@@ -412,14 +412,15 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
         }
 
         /// <summary>
-        /// async void and not awaited; rules are added to the existing list, so a second call would
-        /// duplicate them.
+        /// async void and not awaited; the list is refilled from storage, as Initialize runs again
+        /// whenever the page reappears.
         /// </summary>
         private async void PopulateLifeSavingRuleOptions()
         {
             try
             {
                 var allLsrs = await _sbController.GetAllFeatureLsrsPerSb(SafetyBrief.Id);
+                LifeSavingRuleItems.Clear();
                 if (allLsrs.Any())
                 {
                     SelectedLsr = $"{allLsrs.Count()} {AppResources.TxtLsrsSelected}";

@@ -301,6 +301,7 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
 				// The stored rules come back only as config ids marked checked. The summary text
 				// counts them, and nothing is added when none are stored.
 				List<FeatureLsr> resultLsrs = await _sbController.GetAllFeatureLsrsPerSb(StarterBrief.Id);
+				LifeSavingRuleItems.Clear();
 
 				if (resultLsrs.Any())
 				{

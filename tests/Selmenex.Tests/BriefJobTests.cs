@@ -1,0 +1,116 @@
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Xunit;
+
+namespace Selmenex.Tests
+{
+    public class BriefJobTests
+    {
+        static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "wait 3000", "answer OK", "tap Close" };
+
+        // Opens the feature, fills a brief with two rules, saves it, edits it, adds a camera image through Images and saves again.
+        static string[] AddBrief(string feature, string description)
+        {
+            return new[] { "tap " + feature, "tap Add", "wait 500", "pick Division Signalling", "pick Project Resignalling East", "pick Site type Depot",
+                "type Location Euston", "type Description draft", "type Number briefed 5", "tap Please select", "toggle 1", "toggle 3", "tap OK", "tap Save", "wait 500",
+                "tap draft", "wait 500", "type Description " + description, "tap Images", "wait 500", "tap Camera", "wait 500", "tap 2", "wait 500", "back", "wait 500", "tap Save", "wait 500" };
+        }
+
+        static string[] Submit(string button)
+        {
+            return new[] { "tap " + button, "answer Yes", "wait 3000", "tap Close", "wait 500" };
+        }
+
+        static async Task<string> Stored(AppRun app, string kind)
+        {
+            using (var http = new HttpClient())
+            {
+                return await http.GetStringAsync(app.Server.Urls.First() + "/admin/reports/" + kind);
+            }
+        }
+
+        static async Task SubmitsAndEmpties(string feature, string kind, string button, string empty)
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                var screen = app.Run(SignIn.Concat(AddBrief(feature, "Brief " + kind)).Concat(Submit(button)).ToArray());
+                Assert.DoesNotContain("cross.png", screen);
+                Assert.Contains(empty, screen.Substring(screen.LastIndexOf("> tap Close")));
+                var stored = await Stored(app, kind);
+                Assert.Contains("\"Description\":\"Brief " + kind + "\"", stored);
+                Assert.Contains("\"NumberBriefed\":5", stored);
+                Assert.Contains("\"LsrItemConfigIds\":[1,3]", stored);
+                Assert.Contains("\"Images\":[{", stored);
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public Task SafetyBriefWithRulesAndImageIsSubmittedAndTheListEmpties()
+        {
+            return SubmitsAndEmpties("Safety briefs", "safetybrief", "Submit", "You have 0 Safety briefs");
+        }
+
+        [Fact]
+        public Task StarterBriefWithRulesAndImageIsSubmittedAndTheListEmpties()
+        {
+            return SubmitsAndEmpties("Starter briefs", "starterbrief", "Submission", "You have 0 starter briefs to submit");
+        }
+
+        [Fact]
+        public async Task ARefusedUploadKeepsTheBrief()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                app.Run(SignIn.Concat(AddBrief("Safety briefs", "Kept")).ToArray());
+                // A file where the server keeps this kind makes it refuse the upload.
+                Directory.CreateDirectory(Path.Combine(app.Store, "reports"));
+                File.WriteAllText(Path.Combine(app.Store, "reports", "safetybrief"), "");
+                var screen = app.Run(new[] { "answer OK", "tap Safety briefs" }.Concat(Submit("Submit")).ToArray());
+                Assert.Contains("Uploading safety briefs... | (cross.png)", screen);
+                Assert.Contains("You have 1 Safety briefs", screen.Substring(screen.LastIndexOf("> tap Close")));
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task AThirdPartyIsCheckedForAuthorisationBeforeItsStarterBriefIsSent()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                app.Run("tap Continue", "tap 2", "type First name Carl", "type Last name Con", "type Company Acme", "type Contact number 0123",
+                    "type Email address carl@acme.test", "tap Save", "answer Continue", "wait 3000");
+                string token;
+                using (var http = new HttpClient())
+                {
+                    var approval = await (await http.PostAsync(app.Server.Urls.First() + "/admin/approvals/carl@acme.test/approve", null)).Content.ReadAsStringAsync();
+                    token = Regex.Match(approval, "\"Token\":\"(\\w+)\"").Groups[1].Value;
+                }
+                app.Run("answer OK", "type Token " + token, "tap Continue", "answer Ok", "wait 1000");
+                var screen = app.Run(new[] { "answer OK" }.Concat(AddBrief("Starter briefs", "Contractor")).Concat(Submit("Submission")).ToArray());
+                Assert.Contains("Checking authorisation to submit | (tick.png)", screen);
+                Assert.Contains("Uploading starter briefs... | (tick.png)", screen);
+                Assert.Contains("\"UserName\":\"carl@acme.test\"", await Stored(app, "starterbrief"));
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+    }
+}
