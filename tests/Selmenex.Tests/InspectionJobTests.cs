@@ -1,0 +1,103 @@
+using System.Linq;
+using System.Net.Http;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Selmenex.Tests
+{
+    public class InspectionJobTests
+    {
+        private static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "wait 3000", "answer OK", "tap Close" };
+
+        private static readonly string[] NewSafetyInspection = { "tap Safety inspections", "tap Add", "pick Division Signalling", "pick Project Resignalling East",
+            "pick Site type Depot", "type Location Leeds depot", "type Site manager Bob", "tap Save", "toggle 2", "tap Continue" };
+
+        private static async Task<JToken> Record(AppRun app, string kind)
+        {
+            var batches = JArray.Parse(await new HttpClient().GetStringAsync(app.Server.Urls.First() + "/admin/reports/" + kind));
+            return Assert.Single(Assert.Single(batches)["Records"]);
+        }
+
+        private static string Last(string screen)
+        {
+            return screen.Substring(screen.LastIndexOf("==="));
+        }
+
+        [Fact]
+        public async Task SafetyInspectionWithAnswersAndAnImageIsSubmittedAndCleared()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                var screen = app.Run(SignIn.Concat(NewSafetyInspection).Concat(new[] { "pick 2 Yes", "pick 4 N/A", "type 5 spare kit",
+                    "tap Images", "tap Camera", "tap 2", "wait 500", "back", "tap Save", "tap Submission", "answer Yes", "wait 5000", "tap Close" }).ToArray());
+                Assert.Contains("Uploading safety inspections... | (tick.png)", screen);
+                Assert.Contains("You have 0 inspections to submit", Last(screen));
+
+                var record = await Record(app, "safetyinspection");
+                Assert.Equal("Leeds depot", (string)record["Location"]);
+                Assert.Equal("Resignalling East", (string)record["Project"]["Description"]);
+                Assert.Equal(new[] { 1, -1 }, record["Answers"].Select(a => (int)a["Answer"]));
+                Assert.Equal("spare kit", (string)record["Answers"][1]["Comment"]);
+                Assert.Single(record["Images"]);
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task NoAnswerInASafetyInspectionRaisesACloseCall()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                var screen = app.Run(SignIn.Concat(NewSafetyInspection).Concat(new[] { "pick 2 No", "type 3 broken", "pick 4 Yes", "tap Save" }).ToArray());
+                Assert.Contains("Raise a close call from this inspection?", screen);
+
+                screen = app.Run("wait 2000", "answer OK", "tap Close calls");
+                Assert.Contains("PPE - Hard hats worn - No (broken)", Last(screen));
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task VehicleInspectionOfASettingsVehicleIsCompletedAndSubmitted()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                app.Run(SignIn.Concat(new[] { "tap Settings", "tap Vehicle", "tap Add vehicle", "type 1 ab12 cde", "toggle 2", "tap Save", "answer Ok" }).ToArray());
+                var screen = app.Run("wait 2000", "answer OK", "tap Vehicle inspections", "tap Add", "pick Division Track Renewals", "pick Project Midland Main Line",
+                    "pick Vehicle AB12CDE", "tap Save", "back", "back", "screen");
+                // Only completed inspections can be submitted.
+                Assert.Contains("You have 0 out of 1 vehicle inspections to submit", Last(screen));
+                Assert.Contains("Submit (button, disabled)", Last(screen));
+
+                screen = app.Run("wait 2000", "answer OK", "tap Vehicle inspections", "tap AB12CDE", "tap Save", "toggle 1", "type 4 lamp out", "tap Save",
+                    "answer Continue", "answer Yes", "tap Submit", "answer Yes", "wait 5000", "tap Close");
+                Assert.Contains("Uploading vehicle inspections... | (tick.png)", screen);
+                Assert.Contains("You have 0 out of 0 vehicle inspections to submit", Last(screen));
+
+                var record = await Record(app, "vehicleinspection");
+                Assert.Equal("AB12CDE", (string)record["Registration"]);
+                Assert.True((bool)record["PersonalVehicle"]);
+                Assert.Equal(1, (int)record["Status"]["Identity"]);
+                Assert.Equal(new[] { 1, 0 }, record["Answers"].Select(a => (int)a["Answer"]));
+                Assert.Equal("lamp out", (string)record["Answers"][1]["Comment"]);
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+    }
+}
