@@ -2,6 +2,7 @@
 // standard input it prints the page on top and its elements, numbering those it can act on; it sends
 // Appearing / Disappearing as pages come and go and shows alerts and action sheets until answered.
 using System;
+using System.IO;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
@@ -497,6 +498,19 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         // Runs one command; returns how long to wait before printing.
+        // A person waits for what they mean to press: up to 10 s of the app's work, printed to no one.
+        static void Await(Func<bool> shown)
+        {
+            var output = Console.Out;
+            Console.SetOut(TextWriter.Null);
+            var end = DateTime.UtcNow.AddSeconds(10);
+            while (!shown() && DateTime.UtcNow < end)
+            {
+                Settle(200);
+            }
+            Console.SetOut(output);
+        }
+
         static int Command(string line)
         {
             var space = line.IndexOf(' ');
@@ -516,6 +530,7 @@ namespace Xamarin.Forms.Platform.Android
                 case "wait":
                     return int.TryParse(args, out var ms) ? ms : 0;
                 case "answer":
+                    Await(DialogOpen);
                     var button = Find(args, t => t.Item is AlertArguments || t.Item is ActionSheetArguments, true);
                     if (button == null)
                     {
@@ -564,6 +579,7 @@ namespace Xamarin.Forms.Platform.Android
                     Console.WriteLine("(no menu item " + args + ")");
                     return 0;
                 case "tap":
+                    Await(() => Find(args, t => t.Tap != null, true) != null);
                     var target = Find(args, t => t.Tap != null, true);
                     if (target == null)
                     {

@@ -11,7 +11,7 @@ namespace Selmenex.Tests
             await app.InitializeAsync();
             try
             {
-                var first = app.Run("tap Continue", "tap 1", "type User name alice", "tap Save", "answer OK", "wait 3000", "tap Close");
+                var first = app.Run("tap Continue", "tap 1", "type User name alice", "tap Save", "answer OK", "wait 2000", "tap Close");
                 Assert.StartsWith("=== SELMENEX (CarouselView1)", first.Substring(first.IndexOf("===")));
                 Assert.Contains("=== SELMENEX (PreProfileCheck)", first);
                 Assert.Contains("Verifying credentials | (tick.png)", first);
