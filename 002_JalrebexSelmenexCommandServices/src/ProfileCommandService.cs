@@ -43,7 +43,8 @@ namespace Jalrebex.Selmenex.CommandServices
         }
         public async Task UpdateProfile(Profile item)
         {
-            await _connection.GetConnection().UpdateAsync(item);
+            // Sign-out drops the table, so the next save has no row to update.
+            await _connection.GetConnection().InsertOrReplaceAsync(item);
         }
     }
 }

@@ -341,7 +341,7 @@ public class SettingsViewModel : Jalrebex.Selmenex.Shared.Xamarin.ViewModel.Proj
         await _configController.SetValue(DbConstants.ConfigDb.DefaultProject, string.Empty);
         SelectedDivision = string.Empty;
         SelectedProject = string.Empty;
-        ProjectOptions.Clear();
+        ProjectOptions = new List<string>();
     }
 
     /// <summary>
