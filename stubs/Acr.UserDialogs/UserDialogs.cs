@@ -61,11 +61,13 @@ namespace Acr.UserDialogs
         public void ShowLoading(string message = null)
         {
             Console.WriteLine("[loading] " + message);
+            MessagingCenter.Send<object, bool>(this, "Loading", true);
         }
 
         public void HideLoading()
         {
             Console.WriteLine("[loading done]");
+            MessagingCenter.Send<object, bool>(this, "Loading", false);
         }
 
         public void ToastMessage(string message, int durationMs)

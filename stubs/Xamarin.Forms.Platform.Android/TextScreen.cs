@@ -27,6 +27,7 @@ namespace Xamarin.Forms.Platform.Android
         static List<Page> _shown = new List<Page>();
         static Page _root;
         static bool _rootBehindModal;
+        static volatile bool _loading;
 
         internal static Application Application { get; set; }
 
@@ -34,6 +35,8 @@ namespace Xamarin.Forms.Platform.Android
         {
             MessagingCenter.Subscribe<Page, AlertArguments>(Gate, Page.AlertSignalName, (p, a) => { lock (Gate) Dialogs.Add(a); });
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(Gate, Page.ActionSheetSignalName, (p, a) => { lock (Gate) Dialogs.Add(a); });
+            // A busy overlay is up: a person waits for it to go.
+            MessagingCenter.Subscribe<object, bool>(Gate, "Loading", (s, on) => _loading = on);
         }
 
         public static void Run()
@@ -108,7 +111,7 @@ namespace Xamarin.Forms.Platform.Android
                 }
                 ThreadPool.GetAvailableThreads(out var available, out _);
                 ThreadPool.GetMaxThreads(out var max, out _);
-                if (available < max || ThreadPool.PendingWorkItemCount > 0 || UpdatePages())
+                if (available < max || ThreadPool.PendingWorkItemCount > 0 || UpdatePages() || (_loading && !DialogOpen()))
                 {
                     idleSince = DateTime.UtcNow;
                 }

@@ -2,8 +2,10 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Selmenex.Tests
@@ -14,6 +16,9 @@ namespace Selmenex.Tests
     /// </summary>
     public sealed class AppRun : IAsyncLifetime
     {
+        /// <summary>Signs in on a first start as an employee and closes the sync page, leaving the dashboard.</summary>
+        public static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "answer OK", "wait 3000", "tap Close" };
+
         public string Home { get; } = Path.Combine(Path.GetTempPath(), "selmenex-run-" + Guid.NewGuid().ToString("N"));
         public string Store => Path.Combine(Home, "store");
         public WebApplication Server { get; private set; }
@@ -28,6 +33,19 @@ namespace Selmenex.Tests
         {
             await Server.StopAsync();
             Directory.Delete(Home, true);
+        }
+
+        /// <summary>The one record of the one batch the server stored for this kind of report.</summary>
+        public static async Task<JToken> Record(AppRun app, string kind)
+        {
+            var batches = JArray.Parse(await new HttpClient().GetStringAsync(app.Server.Urls.First() + "/admin/reports/" + kind));
+            return Assert.Single(Assert.Single(batches)["Records"]);
+        }
+
+        /// <summary>The last screen printed.</summary>
+        public static string Last(string screen)
+        {
+            return screen.Substring(screen.LastIndexOf("==="));
         }
 
         /// <summary>Runs the app once with these screen commands (one per line) and returns what the screen printed.</summary>

@@ -4,13 +4,12 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
+using static Selmenex.Tests.AppRun;
 
 namespace Selmenex.Tests
 {
     public class BriefJobTests
     {
-        static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "wait 3000", "answer OK", "tap Close" };
-
         // Opens the feature, fills a brief with two rules, saves it, edits it, adds a camera image through Images and saves again.
         static string[] AddBrief(string feature, string description)
         {

@@ -3,13 +3,12 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Xunit;
+using static Selmenex.Tests.AppRun;
 
 namespace Selmenex.Tests
 {
     public class CloseCallBestPracticeJobTests
     {
-        static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "wait 3000", "answer OK", "tap Close" };
-
         // Signs in, runs the feature's commands, then opens Images (which saves), comes back, saves and submits;
         // returns the screen after the sync page closes and what the server stored for that kind.
         static async Task<Tuple<string, string>> AddAndSubmit(string feature, string kind, params string[] fill)

@@ -3,23 +3,12 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Selmenex.Tests.AppRun;
 
 namespace Selmenex.Tests
 {
     public class DustConversationJobTests
     {
-        private static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "answer OK", "wait 3000", "tap Close" };
-
-        private static async Task<JToken> Record(AppRun app, string kind)
-        {
-            var batches = JArray.Parse(await new HttpClient().GetStringAsync(app.Server.Urls.First() + "/admin/reports/" + kind));
-            return Assert.Single(Assert.Single(batches)["Records"]);
-        }
-
-        private static string Last(string screen)
-        {
-            return screen.Substring(screen.LastIndexOf("==="));
-        }
 
         [Fact]
         public async Task DustAssessmentTakesItsStatusFromTheMatrixAndIsSubmitted()

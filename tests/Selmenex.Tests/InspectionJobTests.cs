@@ -3,26 +3,15 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Selmenex.Tests.AppRun;
 
 namespace Selmenex.Tests
 {
     public class InspectionJobTests
     {
-        private static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "wait 3000", "answer OK", "tap Close" };
-
         private static readonly string[] NewSafetyInspection = { "tap Safety inspections", "tap Add", "pick Division Signalling", "pick Project Resignalling East",
             "pick Site type Depot", "type Location Leeds depot", "type Site manager Bob", "tap Save", "toggle 2", "tap Continue" };
 
-        private static async Task<JToken> Record(AppRun app, string kind)
-        {
-            var batches = JArray.Parse(await new HttpClient().GetStringAsync(app.Server.Urls.First() + "/admin/reports/" + kind));
-            return Assert.Single(Assert.Single(batches)["Records"]);
-        }
-
-        private static string Last(string screen)
-        {
-            return screen.Substring(screen.LastIndexOf("==="));
-        }
 
         [Fact]
         public async Task SafetyInspectionWithAnswersAndAnImageIsSubmittedAndCleared()

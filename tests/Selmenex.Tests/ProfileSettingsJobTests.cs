@@ -4,13 +4,12 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static Selmenex.Tests.AppRun;
 
 namespace Selmenex.Tests
 {
     public class ProfileSettingsJobTests
     {
-        static readonly string[] SignIn = { "tap Continue", "tap 1", "type User name alice", "tap Save", "wait 3000", "answer OK", "tap Close" };
-
         static readonly string[] AddCloseCall = { "tap Close calls", "tap Add", "pick Division Signalling", "pick Project Resignalling East", "type Location Depot A",
             "pick Site type Depot", "pick Status Open", "type Description Trip hazard", "type Resolution Moved cable", "tap Save" };
 

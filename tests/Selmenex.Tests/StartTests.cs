@@ -17,10 +17,11 @@ namespace Selmenex.Tests
                 Assert.Contains("Verifying credentials | (tick.png)", first);
                 Assert.Contains("=== Dashboard (DashboardView)", first);
 
-                var second = app.Run("screen");
+                var second = app.Run("answer OK", "menu Close calls");
                 Assert.DoesNotContain("CarouselView1", second);
                 Assert.DoesNotContain("PreProfileCheck", second);
                 Assert.Contains("=== Dashboard (DashboardView)", second);
+                Assert.Contains("=== Close calls (CloseCallsListView)", second);
             }
             finally
             {
