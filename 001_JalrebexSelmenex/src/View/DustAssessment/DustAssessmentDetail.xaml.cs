@@ -34,13 +34,21 @@ namespace Jalrebex.Selmenex.View.DustAssessment
         /// </summary>
         private async void PckPrimary_OnSelectedIndexChanged(object sender, EventArgs e)
         {
+            // The reset moves the secondary pickers; only the status worked out after it counts.
+            _resetting = true;
             _viewModel.ResetCombos();
+            _resetting = false;
             await _viewModel.DisplayDustStatus();
         }
 
+        private bool _resetting;
+
         private async void PckSecondary_OnSelectedIndexChanged(object sender, EventArgs e)
         {
-            await _viewModel.DisplayDustStatus();
+            if (!_resetting)
+            {
+                await _viewModel.DisplayDustStatus();
+            }
         }
     }
 }
