@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -22,6 +23,8 @@ namespace Selmenex.Tests
         public string Home { get; } = Path.Combine(Path.GetTempPath(), "selmenex-run-" + Guid.NewGuid().ToString("N"));
         public string Store => Path.Combine(Home, "store");
         public WebApplication Server { get; private set; }
+        /// <summary>Device settings (SELMENEX_OFFLINE, SELMENEX_LOCATION, SELMENEX_PHOTO) for the next runs.</summary>
+        public Dictionary<string, string> Settings { get; } = new Dictionary<string, string>();
 
         public async Task InitializeAsync()
         {
@@ -64,6 +67,10 @@ namespace Selmenex.Tests
             };
             start.Environment["HOME"] = Home;
             start.Environment["SELMENEX_SERVER"] = new Uri(Server.Urls.First()).Authority;
+            foreach (var setting in Settings)
+            {
+                start.Environment[setting.Key] = setting.Value;
+            }
             using (var process = Process.Start(start))
             {
                 var error = process.StandardError.ReadToEndAsync();
