@@ -397,6 +397,10 @@ namespace Xamarin.Forms.Platform.Android
                     {
                         Line(depth, Add("image " + image.Source, e, tapAction));
                     }
+                    else if (image.Source is FileImageSource file)
+                    {
+                        Line(depth, "(" + file.File + ")");
+                    }
                     return;
             }
             if (tap != null)

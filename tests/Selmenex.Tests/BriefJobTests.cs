@@ -11,11 +11,11 @@ namespace Selmenex.Tests
     public class BriefJobTests
     {
         // Opens the feature, fills a brief with two rules, saves it, edits it, adds a camera image through Images and saves again.
-        static string[] AddBrief(string feature, string description)
+        static string[] AddBrief(string feature, string description, params string[] own)
         {
-            return new[] { "tap " + feature, "tap Add", "wait 500", "pick Division Signalling", "pick Project Resignalling East", "pick Site type Depot",
-                "type Location Euston", "type Description draft", "type Number briefed 5", "tap Please select", "toggle 1", "toggle 3", "tap OK", "tap Save", "wait 500",
-                "tap draft", "wait 500", "type Description " + description, "tap Images", "wait 500", "tap Camera", "wait 500", "tap 2", "wait 500", "back", "wait 500", "tap Save", "wait 500" };
+            return new[] { "tap " + feature, "tap Add", "wait 500", "date 3 2024-05-06", "time 4 09:30", "pick Division Signalling", "pick Project Resignalling East", "pick Site type Depot",
+                "type Location Euston", "type Description draft", "type Number briefed 5" }.Concat(own).Concat(new[] { "tap Please select", "toggle 1", "toggle 3", "tap OK", "tap Save", "wait 500",
+                "tap draft", "wait 500", "type Description " + description, "tap Images", "wait 500", "tap Camera", "wait 500", "tap 2", "wait 500", "back", "wait 500", "tap Save", "wait 500" }).ToArray();
         }
 
         static string[] Submit(string button)
@@ -31,20 +31,26 @@ namespace Selmenex.Tests
             }
         }
 
-        static async Task SubmitsAndEmpties(string feature, string kind, string button, string empty)
+        static async Task SubmitsAndEmpties(string feature, string kind, string button, string empty, params string[] own)
         {
             var app = new AppRun();
             await app.InitializeAsync();
             try
             {
-                var screen = app.Run(SignIn.Concat(AddBrief(feature, "Brief " + kind)).Concat(Submit(button)).ToArray());
+                app.Settings["SELMENEX_LOCATION"] = "51.5,-0.1";
+                var screen = app.Run(SignIn.Concat(AddBrief(feature, "Brief " + kind, own.Concat(new[] { "tap GPS", "wait 500" }).ToArray())).Concat(Submit(button)).ToArray());
                 Assert.DoesNotContain("cross.png", screen);
                 Assert.Contains(empty, screen.Substring(screen.LastIndexOf("> tap Close")));
-                var stored = await Stored(app, kind);
-                Assert.Contains("\"Description\":\"Brief " + kind + "\"", stored);
-                Assert.Contains("\"NumberBriefed\":5", stored);
-                Assert.Contains("\"LsrItemConfigIds\":[1,3]", stored);
-                Assert.Contains("\"Images\":[{", stored);
+                var stored = (await Record(app, kind)).ToString(Newtonsoft.Json.Formatting.None);
+                foreach (var field in new[] { "\"Description\":\"Brief " + kind + "\"", "\"Location\":\"Euston\"", "Date\":\"2024-05-06T09:30:00", "\"NumberBriefed\":5",
+                    "\"Description\":\"Depot\"", "\"Description\":\"Resignalling East\"", "\"Description\":\"Signalling\"", "\"LsrItemConfigIds\":[1,3]", "\"Latitude\":51.5", "\"Images\":[{" })
+                {
+                    Assert.Contains(field, stored);
+                }
+                if (own.Length > 0)
+                {
+                    Assert.Contains("\"AdditionalModerator\":\"Bob\"", stored);
+                }
             }
             finally
             {
@@ -55,13 +61,42 @@ namespace Selmenex.Tests
         [Fact]
         public Task SafetyBriefWithRulesAndImageIsSubmittedAndTheListEmpties()
         {
-            return SubmitsAndEmpties("Safety briefs", "safetybrief", "Submit", "You have 0 Safety briefs");
+            return SubmitsAndEmpties("Safety briefs", "safetybrief", "Submit", "You have 0 Safety briefs", "type Additional moderator Bob");
         }
 
         [Fact]
         public Task StarterBriefWithRulesAndImageIsSubmittedAndTheListEmpties()
         {
             return SubmitsAndEmpties("Starter briefs", "starterbrief", "Submission", "You have 0 starter briefs to submit");
+        }
+
+        // Per kind: the settings defaults fill division and project, a missing field and a future date are refused,
+        // the edit is stored and the brief is deleted from the list (the code asks no confirm).
+        [Fact]
+        public async Task BriefFormRulesHoldForBothKinds()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                var steps = new[] { "wait 500", "tap Add", "wait 1000", "tap Save", "answer OK", "pick Site type Depot", "type Location Euston", "type Description draft",
+                    "date 3 2030-01-01", "tap Save", "answer OK", "date 3 2024-05-06", "tap Save", "wait 500", "tap draft", "wait 1000", "type Description kept", "tap Save", "wait 500", "tap Delete", "wait 500" };
+                var screen = app.Run(SignIn.Concat(new[] { "menu Settings", "wait 500", "pick Division Signalling", "pick Project Resignalling East", "menu Safety briefs" })
+                    .Concat(steps).Concat(new[] { "menu Starter briefs" }).Concat(steps).ToArray());
+                foreach (var part in screen.Substring(screen.IndexOf("> menu Safety briefs")).Split("> menu Starter briefs"))
+                {
+                    Assert.Contains("Project [picker] \"Resignalling East\"", part);
+                    Assert.Contains("Please fill in all mandatory fields.", part);
+                    Assert.Contains("The date and time cannot be in the future.", part);
+                    Assert.Contains("You have 1 ", part);
+                    Assert.Contains("] kept - ", part);
+                    Assert.Contains("You have 0 ", Last(part));
+                }
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
         }
 
         [Fact]

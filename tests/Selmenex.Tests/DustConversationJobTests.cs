@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -21,6 +22,9 @@ namespace Selmenex.Tests
                     "type Work type Grinding", "type Location Depot A", "pick Weather Dry", "pick Ground Dry ground", "pick Distance Under 10 m",
                     "pick Wind direction Towards people", "screen", "pick Weather Wet", "tap Save", "tap Submission", "answer Yes", "wait 3000", "tap Close" }).ToArray());
                 Assert.Contains("High risk - FFP3 mask and goggles", screen);
+                Assert.Contains("(matrix_status_3.png)", screen);
+                Assert.Contains("Low risk - no extra PPE", At(screen, "pick Weather Wet"));
+                Assert.Contains("(matrix_status_1.png)", At(screen, "pick Weather Wet"));
                 Assert.Contains("Uploading dust assessments... | (tick.png)", screen);
                 Assert.Contains("You have 0 dust assessments", Last(screen));
 
@@ -47,7 +51,10 @@ namespace Selmenex.Tests
                 app.Run(SignIn.Concat(new[] { "tap Settings", "tap Profile", "pick Company Jalrebex Rail Ireland", "tap Save", "wait 3000", "tap Close" }).ToArray());
                 var screen = app.Run("wait 2000", "answer OK", "tap Safety conversations", "tap Add", "pick Division Civils", "pick Project Dublin Depot",
                     "type Location Quay 1", "type Held with Bob", "pick Type Verification", "toggle 10", "toggle 13", "type 15 Found a gap",
-                    "tap Save", "answer OK", "tap Submit", "answer Yes", "wait 3000", "tap Close");
+                    "tap Close calls", "wait 800", "pick Site type Depot", "pick Status Open", "type Description Loose cable", "type Resolution Tied", "tap Save", "wait 800",
+                    "tap Save", "answer OK", "menu Close Calls", "tap Submit", "answer Yes", "wait 3000", "tap Close",
+                    "menu Safety Conversations", "tap Submit", "answer Yes", "wait 3000", "tap Close");
+                Assert.Contains("You have close calls or best practices that have not been synced.", screen);
                 Assert.Contains("Uploading safety conversations... | (tick.png)", screen);
                 Assert.Contains("You have 0 conversations", Last(screen));
 
@@ -55,11 +62,76 @@ namespace Selmenex.Tests
                 Assert.Equal(1, (int)record["ConversationType"]["Identity"]);
                 Assert.Equal(new[] { 1, 4 }, record["ConversationOptions"].Select(o => (int)o["VerificationOptionId"]));
                 Assert.Equal("Dublin Depot", (string)record["Project"]["Description"]);
+                // The close call raised from the conversation carries its guid.
+                Assert.Equal((string)record["ParentGuid"], (string)(await Record(app, "closecall"))["ParentGuid"]);
             }
             finally
             {
                 await app.DisposeAsync();
             }
+        }
+
+        [Fact]
+        public async Task DustAssessmentRefusesMissingFieldsNoMatrixResultAndFutureDatesTakesDefaultsAndIsEditedAndDeleted()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                var screen = app.Run(SignIn.Concat(new[] { "menu Settings", "pick Division Signalling", "pick Project Resignalling East", "menu Dust Assessments",
+                    "tap Add", "wait 500", "tap Save", "answer OK", "type Work type Grinding", "type Location Depot A", "pick Weather Dry", "pick Ground Dry ground",
+                    "pick Distance Under 10 m", "tap Save", "answer OK", "pick Wind direction Away from people", "date 2 2030-01-01", "tap Save", "answer OK",
+                    "date 2 2020-01-06", "tap Save", "wait 500", "tap 2", "wait 500", "type Location Depot B", "toggle 12", "tap Save", "wait 500",
+                    "tap 2", "wait 500", "back", "tap 3", "wait 500" }).ToArray());
+                Assert.Contains("Division [picker] \"Signalling\"", At(screen, "tap Add"));
+                Assert.Contains("Project [picker] \"Resignalling East\"", At(screen, "tap Add"));
+                Assert.Equal(2, Regex.Matches(screen, "Please fill in all mandatory fields").Count);
+                Assert.DoesNotContain("risk", At(screen, "pick Distance Under 10 m"));
+                Assert.Contains("Medium risk - FFP2 mask", At(screen, "pick Wind direction Away from people"));
+                Assert.Contains("The date and time cannot be in the future.", screen);
+                Assert.Contains("Location [entry] \"Depot B\"", At(screen, "tap 2"));
+                Assert.Contains("switch: on", At(screen, "tap 2"));
+                Assert.Contains("You have 0 dust assessments", Last(screen));
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        [Fact]
+        public async Task SafetyConversationRefusesMissingFieldsAndFutureDatesTakesDefaultsClearsOptionsAndIsEditedAndDeleted()
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                app.Run(SignIn.Concat(new[] { "tap Settings", "tap Profile", "pick Company Jalrebex Rail Ireland", "tap Save", "wait 3000", "tap Close" }).ToArray());
+                var screen = app.Run("wait 2000", "answer OK", "menu Settings", "pick Division Civils", "pick Project Dublin Depot", "menu Safety Conversations",
+                    "tap Add", "wait 500", "tap Save", "answer OK", "type Location Quay 1", "type Held with Bob", "type 10 Found a gap", "pick Type Verification", "toggle 10",
+                    "pick Type Education", "pick Type Verification", "date 2 2030-01-01", "tap Save", "answer OK", "date 2 2020-01-06", "tap Save", "answer OK",
+                    "tap 2", "wait 500", "type Held with Bob Smith", "tap Save", "answer OK", "tap 2", "wait 500", "back", "tap 3", "wait 500");
+                Assert.Contains("Division [picker] \"Civils\"", At(screen, "tap Add"));
+                Assert.Contains("Project [picker] \"Dublin Depot\"", At(screen, "tap Add"));
+                Assert.Contains("Please fill in all mandatory fields.", screen);
+                Assert.Contains("What did you learn?", At(screen, "pick Type Education"));
+                Assert.DoesNotContain("switch: on", At(screen, "pick Type Verification"));
+                Assert.Contains("The date and time cannot be in the future.", screen);
+                Assert.Contains("Held with [entry] \"Bob Smith\"", At(screen, "tap 2"));
+                Assert.Contains("You have 0 conversations", Last(screen));
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        /// <summary>The screen printed after the last time this command was given.</summary>
+        static string At(string screen, string command)
+        {
+            var start = screen.LastIndexOf("> " + command + "\n");
+            var end = screen.IndexOf("\n> ", start + 1);
+            return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
         }
     }
 }

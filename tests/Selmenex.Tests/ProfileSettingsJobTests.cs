@@ -35,13 +35,25 @@ namespace Selmenex.Tests
             return screen.Substring(screen.LastIndexOf("> " + command));
         }
 
+        /// <summary>The screen printed by the first run of this command.</summary>
+        static string Step(string screen, string command)
+        {
+            var step = screen.Substring(screen.IndexOf("> " + command));
+            var end = step.IndexOf("\n> ");
+            return end < 0 ? step : step.Substring(0, end);
+        }
+
         [Fact]
         public async Task LifeSavingRulesListTheDocumentsRules()
         {
-            var screen = await WithApp((app, http) => Task.FromResult(app.Run(SignIn.Concat(new[] { "tap Life saving rules", "tap More" }).ToArray())));
-            Assert.Contains("=== Life saving rules (LifeSavingRulesListView)", screen);
+            var screen = await WithApp((app, http) => Task.FromResult(app.Run(SignIn.Concat(new[] { "menu Life saving rules", "tap Stay clear of moving vehicles",
+                "menu Dashboard", "tap Life saving rules", "tap 4" }).ToArray())));
+            Assert.Contains("=== Life saving rules (LifeSavingRulesListView)", Step(screen, "menu Life saving rules"));
             Assert.Contains("[7] Never work under the influence", screen);
-            Assert.Contains("*** alert: More Context Action - Work with a valid permit more context action", screen);
+            Assert.StartsWith("> tap Stay clear of moving vehicles\n=== Life saving rules (LifeSavingRulesListView)", Step(screen, "tap Stay"));
+            Assert.DoesNotContain("alert", Step(screen, "tap Stay"));
+            Assert.Contains("=== Life saving rules (LifeSavingRulesListView)", Step(screen, "tap Life saving rules"));
+            Assert.Contains("*** alert: More Context Action - Protect yourself from falls more context action", Step(screen, "tap 4"));
         }
 
         [Fact]
@@ -91,18 +103,47 @@ namespace Selmenex.Tests
         }
 
         [Fact]
+        public async Task LanguageOrCompanyChangeIsRefusedWhileReportsWaitAndACompanyChangeClearsTheDefaults()
+        {
+            await WithApp(async (app, http) =>
+            {
+                var screen = app.Run(SignIn.Concat(new[] { "tap Settings", "pick Division Signalling", "pick Project Resignalling East", "menu Close calls" }).Concat(AddCloseCall.Skip(1))
+                    .Concat(new[] { "menu Settings", "tap Profile", "pick Language fr-FR", "tap Save", "answer OK", "pick Language en-GB", "pick Company Jalrebex Rail Ireland",
+                    "tap Save", "answer OK", "menu Close calls", "tap Delete", "answer Yes", "menu Settings", "tap Profile", "pick Company Jalrebex Rail Ireland", "tap Save",
+                    "wait 3000", "tap Close", "menu Settings" }).ToArray());
+                foreach (var change in new[] { "pick Language fr-FR", "pick Language en-GB" })
+                {
+                    Assert.Contains("*** alert: System message - You have items that have not been synced.", Step(After(screen, change), "tap Save"));
+                }
+                Assert.DoesNotContain("fr-FR", await http.GetStringAsync("/admin/userproperties"));
+                Assert.Contains("Updating user properties | (tick.png)", After(screen, "pick Company"));
+                Assert.Contains("Division [picker] \"\" choices: Civils\n  [3] Project [picker] \"\"", After(screen, "tap Close"));
+                return 0;
+            });
+        }
+
+        [Fact]
         public async Task SettingsKeepDefaultsAndVehiclesAndResetClearsTheProjects()
         {
             var screen = await WithApp((app, http) =>
             {
-                app.Run(SignIn.Concat(new[] { "tap Settings", "pick Division Signalling", "pick Project Resignalling East", "tap Vehicle", "tap Add vehicle",
-                    "type 1 ab12 cde", "tap Save", "answer Ok" }).ToArray());
-                return Task.FromResult(app.Run("wait 2000", "answer OK", "tap Settings", "tap Vehicle", "tap Delete", "tap Defaults", "tap Reset defaults", "tap Help", "back", "tap About"));
+                var first = app.Run(SignIn.Concat(new[] { "tap Settings", "pick Division Signalling", "pick Project Resignalling East", "tap Vehicle", "tap Add vehicle",
+                    "tap Save", "answer Ok", "type 1 ab12 cde", "toggle 2", "tap Save", "answer Ok" }).ToArray());
+                Assert.Contains("*** alert:  - Please fill in all mandatory fields.", Step(After(first, "tap Add vehicle"), "tap Save"));
+                return Task.FromResult(app.Run("wait 2000", "answer OK", "tap Close calls", "tap Add", "menu Vehicle inspections", "tap Add", "pick Vehicle AB12CDE",
+                    "menu Settings", "tap Vehicle", "tap Delete", "tap Defaults", "tap Reset defaults", "tap Profile", "back", "tap Help", "back", "tap About"));
             });
-            Assert.Contains("Project [picker] \"Resignalling East\"", After(screen, "tap Settings"));
+            var closeCall = Step(screen, "tap Add");
+            Assert.Contains("=== Details (CloseCallDetail)", closeCall);
+            Assert.Contains("Division [picker] \"Signalling\"", closeCall);
+            Assert.Contains("Project [picker] \"Resignalling East\"", closeCall);
+            Assert.Contains("Project [picker] \"Resignalling East\"", Step(After(screen, "menu Vehicle inspections"), "tap Add"));
+            Assert.Contains("Vehicle [picker] \"AB12CDE\" choices: AB12CDE | Other\n  Personal vehicle\n  Yes", Step(screen, "pick Vehicle"));
+            Assert.Contains("Project [picker] \"Resignalling East\"", Step(screen, "menu Settings"));
             Assert.Contains("[toast] Vehicle AB12CDE Removed", screen);
             var reset = After(screen, "tap Reset defaults");
             Assert.DoesNotContain("Resignalling East", reset.Substring(0, reset.IndexOf("> tap Help")));
+            Assert.Contains("=== Profile (Profile)", Step(screen, "tap Profile"));
             Assert.Contains("=== Help (Help)", screen);
             Assert.Contains("=== About (About)", screen);
         }
