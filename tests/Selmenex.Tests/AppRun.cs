@@ -45,6 +45,47 @@ namespace Selmenex.Tests
             return Assert.Single(Assert.Single(batches)["Records"]);
         }
 
+        /// <summary>Runs a test on a new device against its own server, with a client for the server's routes.</summary>
+        public static async Task With(Func<AppRun, HttpClient, Task> test)
+        {
+            var app = new AppRun();
+            await app.InitializeAsync();
+            try
+            {
+                using (var http = new HttpClient { BaseAddress = new Uri(app.Server.Urls.First()) })
+                {
+                    await test(app, http);
+                }
+            }
+            finally
+            {
+                await app.DisposeAsync();
+            }
+        }
+
+        public static Task With(Action<AppRun> test)
+        {
+            return With((app, http) =>
+            {
+                test(app);
+                return Task.CompletedTask;
+            });
+        }
+
+        /// <summary>What the screen printed from the last run of a command starting so.</summary>
+        public static string After(string screen, string command)
+        {
+            return screen.Substring(screen.LastIndexOf("> " + command));
+        }
+
+        /// <summary>What the screen printed for the first (or the last) run of this command, up to the next command.</summary>
+        public static string Step(string screen, string command, bool last = false)
+        {
+            var start = last ? screen.LastIndexOf("> " + command + "\n") : screen.IndexOf("> " + command + "\n");
+            var end = screen.IndexOf("\n> ", start + 1);
+            return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
+        }
+
         /// <summary>The last screen printed.</summary>
         public static string Last(string screen)
         {

@@ -60,14 +60,6 @@ namespace Selmenex.Tests
             Assert.Contains("\"Images\":[{", result.Item2);
         }
 
-        // The screen from this command up to the next one.
-        static string At(string screen, string command)
-        {
-            var start = screen.IndexOf("> " + command + "\n");
-            var end = screen.IndexOf("\n> ", start + 1);
-            return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
-        }
-
         static readonly string Tomorrow = "date date " + DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), Yesterday = "date date " + DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd");
 
         [Fact]
@@ -83,23 +75,23 @@ namespace Selmenex.Tests
                     "tap Gallery", "wait 501", "tap Camera", "wait 502", "tap 2", "wait 503", "tap Image 1", "wait 504", "tap 2", "wait 505", "back", "tap Save", "wait 506",
                     "tap Add", "wait 507", "type Location X", "pick Site type Office", "pick Status Open", "type Description Second", "type Resolution R", Yesterday,
                     "tap Save", "wait 508", "tap 5", "wait 509", "tap Trip hazard", "wait 510", "pick Status Closed", "tap Save", "wait 511", "tap Trip hazard", "wait 512" }).ToArray());
-                Assert.Contains("Division [picker] \"Signalling\"", At(screen, "wait 500"));
-                Assert.Contains("Project [picker] \"Resignalling East\"", At(screen, "wait 500"));
+                Assert.Contains("Division [picker] \"Signalling\"", Step(screen, "wait 500"));
+                Assert.Contains("Project [picker] \"Resignalling East\"", Step(screen, "wait 500"));
                 Assert.Contains("Please fill in all mandatory fields.", screen);
                 Assert.Contains("The date and time cannot be in the future.", screen);
-                Assert.Contains("Please turn on location services.", At(screen, "wait 520"));
-                Assert.Contains("Images: 0", At(screen, "wait 501"));
-                Assert.Contains("icon_delete.png", At(screen, "wait 504"));
-                Assert.Contains("Images: 0", At(screen, "wait 505"));
-                Assert.Contains("You have 2 close calls", At(screen, "wait 508"));
-                Assert.Contains("You have 1 close calls", At(screen, "wait 509"));
-                Assert.Contains("Status [picker] \"Closed\"", At(screen, "wait 512"));
+                Assert.Contains("Please turn on location services.", Step(screen, "wait 520"));
+                Assert.Contains("Images: 0", Step(screen, "wait 501"));
+                Assert.Contains("icon_delete.png", Step(screen, "wait 504"));
+                Assert.Contains("Images: 0", Step(screen, "wait 505"));
+                Assert.Contains("You have 2 close calls", Step(screen, "wait 508"));
+                Assert.Contains("You have 1 close calls", Step(screen, "wait 509"));
+                Assert.Contains("Status [picker] \"Closed\"", Step(screen, "wait 512"));
 
                 app.Settings["SELMENEX_OFFLINE"] = "1";
                 screen = app.Run("answer OK", "menu Close calls", "tap Submit", "answer Yes", "wait 3000", "tap Close", "wait 500");
                 Assert.Contains("Checking the network connection | (cross.png)", screen);
-                Assert.Contains("Trip hazard", At(screen, "wait 500"));
-                Assert.Contains("You have 1 close calls", At(screen, "wait 500"));
+                Assert.Contains("Trip hazard", Step(screen, "wait 500"));
+                Assert.Contains("You have 1 close calls", Step(screen, "wait 500"));
             }
             finally
             {
@@ -123,19 +115,19 @@ namespace Selmenex.Tests
                     "tap 2", "wait 505", "tap Gallery", "tap 2", "wait 506", "tap 4", "wait 507", "back", "pick Site type Depot", "tap Save", "wait 508",
                     "tap Add", "wait 509", "pick Site type Office", "type Location L", "type Description Second", Yesterday, "tap Save", "wait 510",
                     "tap 5", "wait 511", "tap Good barrier use", "wait 512" }).ToArray());
-                Assert.Contains("Division [picker] \"Signalling\"", At(screen, "wait 500"));
-                Assert.Contains("Project [picker] \"Resignalling East\"", At(screen, "wait 500"));
+                Assert.Contains("Division [picker] \"Signalling\"", Step(screen, "wait 500"));
+                Assert.Contains("Project [picker] \"Resignalling East\"", Step(screen, "wait 500"));
                 Assert.Contains("Please fill in all mandatory fields.", screen);
                 Assert.Contains("The date and time cannot be in the future.", screen);
-                Assert.Contains("FeatureImageDrawingPage", At(screen, "wait 502"));
-                Assert.Contains("Images: 1", At(screen, "wait 503"));
-                Assert.Contains("icon_delete.png", At(screen, "wait 504"));
-                Assert.Contains("Images: 0", At(screen, "wait 505"));
-                Assert.Contains("Images: 1", At(screen, "wait 506"));
-                Assert.Contains("Images: 0", At(screen, "wait 507"));
-                Assert.Contains("You have 2 best practices", At(screen, "wait 510"));
-                Assert.Contains("You have 1 best practices", At(screen, "wait 511"));
-                Assert.Contains("Site type [picker] \"Depot\"", At(screen, "wait 512"));
+                Assert.Contains("FeatureImageDrawingPage", Step(screen, "wait 502"));
+                Assert.Contains("Images: 1", Step(screen, "wait 503"));
+                Assert.Contains("icon_delete.png", Step(screen, "wait 504"));
+                Assert.Contains("Images: 0", Step(screen, "wait 505"));
+                Assert.Contains("Images: 1", Step(screen, "wait 506"));
+                Assert.Contains("Images: 0", Step(screen, "wait 507"));
+                Assert.Contains("You have 2 best practices", Step(screen, "wait 510"));
+                Assert.Contains("You have 1 best practices", Step(screen, "wait 511"));
+                Assert.Contains("Site type [picker] \"Depot\"", Step(screen, "wait 512"));
             }
             finally
             {

@@ -14,32 +14,10 @@ namespace Selmenex.Tests
     {
         static readonly string[] Request = { "tap Continue", "tap 2", "type First name Bob", "type Last name Smith", "type Company Acme", "type Contact number 0123" };
 
-        static async Task WithApp(Func<AppRun, HttpClient, Task> test)
-        {
-            var app = new AppRun();
-            await app.InitializeAsync();
-            try
-            {
-                using (var http = new HttpClient { BaseAddress = new Uri(app.Server.Urls.First()) })
-                {
-                    await test(app, http);
-                }
-            }
-            finally
-            {
-                await app.DisposeAsync();
-            }
-        }
-
-        static string After(string screen, string command)
-        {
-            return screen.Substring(screen.LastIndexOf("> " + command));
-        }
-
         [Fact]
         public async Task RequestRefusesBadFormsGoesBackToTheFormWhenUnsentAndSendsTheLanguage()
         {
-            await WithApp(async (app, http) =>
+            await With(async (app, http) =>
             {
                 app.Settings["SELMENEX_OFFLINE"] = "1";
                 var unsent = app.Run(Request.Concat(new[] { "type Email address ann@acme.com", "tap Save", "answer Continue", "wait 3000", "answer OK", "tap Close", "tap Cancel", "wait 500" }).ToArray());
@@ -66,7 +44,7 @@ namespace Selmenex.Tests
         [Fact]
         public async Task ApprovedContractorUploadsAnonymouslyAndRemovingTheAccountClearsTheDevice()
         {
-            await WithApp(async (app, http) =>
+            await With(async (app, http) =>
             {
                 app.Run(Request.Concat(new[] { "type Email address bob@acme.com", "tap Save", "answer Continue", "wait 3000", "answer OK" }).ToArray());
                 var token = (string)JArray.Parse(await http.GetStringAsync("/admin/approvals"))[0]["Token"];

@@ -23,8 +23,8 @@ namespace Selmenex.Tests
                     "pick Wind direction Towards people", "screen", "pick Weather Wet", "tap Save", "tap Submission", "answer Yes", "wait 3000", "tap Close" }).ToArray());
                 Assert.Contains("High risk - FFP3 mask and goggles", screen);
                 Assert.Contains("(matrix_status_3.png)", screen);
-                Assert.Contains("Low risk - no extra PPE", At(screen, "pick Weather Wet"));
-                Assert.Contains("(matrix_status_1.png)", At(screen, "pick Weather Wet"));
+                Assert.Contains("Low risk - no extra PPE", Step(screen, "pick Weather Wet", true));
+                Assert.Contains("(matrix_status_1.png)", Step(screen, "pick Weather Wet", true));
                 Assert.Contains("Uploading dust assessments... | (tick.png)", screen);
                 Assert.Contains("You have 0 dust assessments", Last(screen));
 
@@ -83,14 +83,14 @@ namespace Selmenex.Tests
                     "pick Distance Under 10 m", "tap Save", "answer OK", "pick Wind direction Away from people", "date 2 2030-01-01", "tap Save", "answer OK",
                     "date 2 2020-01-06", "tap Save", "wait 500", "tap 2", "wait 500", "type Location Depot B", "toggle 12", "tap Save", "wait 500",
                     "tap 2", "wait 500", "back", "tap 3", "wait 500" }).ToArray());
-                Assert.Contains("Division [picker] \"Signalling\"", At(screen, "tap Add"));
-                Assert.Contains("Project [picker] \"Resignalling East\"", At(screen, "tap Add"));
+                Assert.Contains("Division [picker] \"Signalling\"", Step(screen, "tap Add", true));
+                Assert.Contains("Project [picker] \"Resignalling East\"", Step(screen, "tap Add", true));
                 Assert.Equal(2, Regex.Matches(screen, "Please fill in all mandatory fields").Count);
-                Assert.DoesNotContain("risk", At(screen, "pick Distance Under 10 m"));
-                Assert.Contains("Medium risk - FFP2 mask", At(screen, "pick Wind direction Away from people"));
+                Assert.DoesNotContain("risk", Step(screen, "pick Distance Under 10 m", true));
+                Assert.Contains("Medium risk - FFP2 mask", Step(screen, "pick Wind direction Away from people", true));
                 Assert.Contains("The date and time cannot be in the future.", screen);
-                Assert.Contains("Location [entry] \"Depot B\"", At(screen, "tap 2"));
-                Assert.Contains("switch: on", At(screen, "tap 2"));
+                Assert.Contains("Location [entry] \"Depot B\"", Step(screen, "tap 2", true));
+                Assert.Contains("switch: on", Step(screen, "tap 2", true));
                 Assert.Contains("You have 0 dust assessments", Last(screen));
             }
             finally
@@ -111,27 +111,19 @@ namespace Selmenex.Tests
                     "tap Add", "wait 500", "tap Save", "answer OK", "type Location Quay 1", "type Held with Bob", "type 10 Found a gap", "pick Type Verification", "toggle 10",
                     "pick Type Education", "pick Type Verification", "date 2 2030-01-01", "tap Save", "answer OK", "date 2 2020-01-06", "tap Save", "answer OK",
                     "tap 2", "wait 500", "type Held with Bob Smith", "tap Save", "answer OK", "tap 2", "wait 500", "back", "tap 3", "wait 500");
-                Assert.Contains("Division [picker] \"Civils\"", At(screen, "tap Add"));
-                Assert.Contains("Project [picker] \"Dublin Depot\"", At(screen, "tap Add"));
+                Assert.Contains("Division [picker] \"Civils\"", Step(screen, "tap Add", true));
+                Assert.Contains("Project [picker] \"Dublin Depot\"", Step(screen, "tap Add", true));
                 Assert.Contains("Please fill in all mandatory fields.", screen);
-                Assert.Contains("What did you learn?", At(screen, "pick Type Education"));
-                Assert.DoesNotContain("switch: on", At(screen, "pick Type Verification"));
+                Assert.Contains("What did you learn?", Step(screen, "pick Type Education", true));
+                Assert.DoesNotContain("switch: on", Step(screen, "pick Type Verification", true));
                 Assert.Contains("The date and time cannot be in the future.", screen);
-                Assert.Contains("Held with [entry] \"Bob Smith\"", At(screen, "tap 2"));
+                Assert.Contains("Held with [entry] \"Bob Smith\"", Step(screen, "tap 2", true));
                 Assert.Contains("You have 0 conversations", Last(screen));
             }
             finally
             {
                 await app.DisposeAsync();
             }
-        }
-
-        /// <summary>The screen printed after the last time this command was given.</summary>
-        static string At(string screen, string command)
-        {
-            var start = screen.LastIndexOf("> " + command + "\n");
-            var end = screen.IndexOf("\n> ", start + 1);
-            return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
         }
     }
 }

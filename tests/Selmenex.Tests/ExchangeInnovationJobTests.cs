@@ -88,26 +88,19 @@ namespace Selmenex.Tests
                     "type Result Fine", "date 2 2030-01-01", "tap Save", "answer OK", "date 2 2020-01-06", "tap Save", "answer OK", "wait 500", "tap 3", "wait 500",
                     "menu Innovation ideas", "wait 500", "tap 1", "wait 500", "tap Save", "answer OK", "type Description Idea", "type Benefits Some",
                     "date 2 2030-01-01", "tap Save", "answer OK" }).ToArray());
-                Assert.Contains("You have 0 safety exchanges to submit", At(screen, "menu Safety Exchanges"));
-                Assert.Contains("Division [picker] \"Signalling\"", At(screen, "wait 500"));
-                Assert.Contains("Project [picker] \"Resignalling East\"", At(screen, "tap Add"));
+                Assert.Contains("You have 0 safety exchanges to submit", Step(screen, "menu Safety Exchanges", true));
+                Assert.Contains("Division [picker] \"Signalling\"", Step(screen, "wait 500", true));
+                Assert.Contains("Project [picker] \"Resignalling East\"", Step(screen, "tap Add", true));
                 // Each form refuses once for a missing field and once for a future date.
                 Assert.Equal(new[] { 2, 2 }, new[] { "fill in all mandatory", "in the future" }.Select(t => screen.Split(t).Length - 1));
                 Assert.Contains("You have 1 safety exchanges to submit", screen);
-                Assert.Contains("You have 0 safety exchanges to submit", At(screen, "tap 3"));
-                Assert.Contains("You have 0 Innovation ideas", At(screen, "menu Innovation ideas"));
+                Assert.Contains("You have 0 safety exchanges to submit", Step(screen, "tap 3", true));
+                Assert.Contains("You have 0 Innovation ideas", Step(screen, "menu Innovation ideas", true));
             }
             finally
             {
                 await app.DisposeAsync();
             }
-        }
-
-        static string At(string screen, string command)
-        {
-            var start = screen.LastIndexOf("> " + command);
-            var end = screen.IndexOf("\n> ", start + 1);
-            return end < 0 ? screen.Substring(start) : screen.Substring(start, end - start);
         }
     }
 }

@@ -13,45 +13,16 @@ namespace Selmenex.Tests
         static readonly string[] AddCloseCall = { "tap Close calls", "tap Add", "pick Division Signalling", "pick Project Resignalling East", "type Location Depot A",
             "pick Site type Depot", "pick Status Open", "type Description Trip hazard", "type Resolution Moved cable", "tap Save" };
 
-        static async Task<T> WithApp<T>(Func<AppRun, HttpClient, Task<T>> test)
-        {
-            var app = new AppRun();
-            await app.InitializeAsync();
-            try
-            {
-                using (var http = new HttpClient { BaseAddress = new Uri(app.Server.Urls.First()) })
-                {
-                    return await test(app, http);
-                }
-            }
-            finally
-            {
-                await app.DisposeAsync();
-            }
-        }
-
-        static string After(string screen, string command)
-        {
-            return screen.Substring(screen.LastIndexOf("> " + command));
-        }
-
-        /// <summary>The screen printed by the first run of this command.</summary>
-        static string Step(string screen, string command)
-        {
-            var step = screen.Substring(screen.IndexOf("> " + command));
-            var end = step.IndexOf("\n> ");
-            return end < 0 ? step : step.Substring(0, end);
-        }
-
         [Fact]
         public async Task LifeSavingRulesListTheDocumentsRules()
         {
-            var screen = await WithApp((app, http) => Task.FromResult(app.Run(SignIn.Concat(new[] { "menu Life saving rules", "tap Stay clear of moving vehicles",
-                "menu Dashboard", "tap Life saving rules", "tap 4" }).ToArray())));
+            var screen = "";
+            await With(app => screen = app.Run(SignIn.Concat(new[] { "menu Life saving rules", "tap Stay clear of moving vehicles",
+                "menu Dashboard", "tap Life saving rules", "tap 4" }).ToArray()));
             Assert.Contains("=== Life saving rules (LifeSavingRulesListView)", Step(screen, "menu Life saving rules"));
             Assert.Contains("[7] Never work under the influence", screen);
-            Assert.StartsWith("> tap Stay clear of moving vehicles\n=== Life saving rules (LifeSavingRulesListView)", Step(screen, "tap Stay"));
-            Assert.DoesNotContain("alert", Step(screen, "tap Stay"));
+            Assert.StartsWith("> tap Stay clear of moving vehicles\n=== Life saving rules (LifeSavingRulesListView)", Step(screen, "tap Stay clear of moving vehicles"));
+            Assert.DoesNotContain("alert", Step(screen, "tap Stay clear of moving vehicles"));
             Assert.Contains("=== Life saving rules (LifeSavingRulesListView)", Step(screen, "tap Life saving rules"));
             Assert.Contains("*** alert: More Context Action - Protect yourself from falls more context action", Step(screen, "tap 4"));
         }
@@ -59,7 +30,7 @@ namespace Selmenex.Tests
         [Fact]
         public async Task ContractorConfirmsTheServerTokenAndMaySubmitOnlyOnceApproved()
         {
-            await WithApp(async (app, http) =>
+            await With(async (app, http) =>
             {
                 var request = app.Run("tap Continue", "tap 2", "type First name Bob", "type Last name Smith", "type Company Acme", "type Contact number 0123",
                     "type Email address bob@acme.com", "tap Save", "answer Continue", "wait 3000", "answer OK", "tap Close");
@@ -80,14 +51,13 @@ namespace Selmenex.Tests
                 Assert.Contains("Checking authorisation to submit | (tick.png)", submit);
                 Assert.Contains("You have 0 close calls to submit", After(submit, "tap Close"));
                 Assert.Contains("\"Description\":\"Trip hazard\"", await http.GetStringAsync("/admin/reports/closecall"));
-                return 0;
             });
         }
 
         [Fact]
         public async Task EmployeeChangesLanguageSignsOutAndTheNextSignInIsKept()
         {
-            await WithApp(async (app, http) =>
+            await With(async (app, http) =>
             {
                 var first = app.Run(SignIn.Concat(new[] { "tap Settings", "tap Profile", "pick Language fr-FR", "tap Save", "wait 3000", "tap Close",
                     "tap Sign out", "answer Yes", "tap 1", "type User name carol", "tap Save", "wait 3000", "tap Close" }).ToArray());
@@ -98,14 +68,13 @@ namespace Selmenex.Tests
                 Assert.DoesNotContain("CarouselView1", second);
                 Assert.Contains("User name [entry] \"carol\"", second);
                 Assert.Contains("Language [picker] \"fr-FR\"", second);
-                return 0;
             });
         }
 
         [Fact]
         public async Task LanguageOrCompanyChangeIsRefusedWhileReportsWaitAndACompanyChangeClearsTheDefaults()
         {
-            await WithApp(async (app, http) =>
+            await With(async (app, http) =>
             {
                 var screen = app.Run(SignIn.Concat(new[] { "tap Settings", "pick Division Signalling", "pick Project Resignalling East", "menu Close calls" }).Concat(AddCloseCall.Skip(1))
                     .Concat(new[] { "menu Settings", "tap Profile", "pick Language fr-FR", "tap Save", "answer OK", "pick Language en-GB", "pick Company Jalrebex Rail Ireland",
@@ -118,27 +87,27 @@ namespace Selmenex.Tests
                 Assert.DoesNotContain("fr-FR", await http.GetStringAsync("/admin/userproperties"));
                 Assert.Contains("Updating user properties | (tick.png)", After(screen, "pick Company"));
                 Assert.Contains("Division [picker] \"\" choices: Civils\n  [3] Project [picker] \"\"", After(screen, "tap Close"));
-                return 0;
             });
         }
 
         [Fact]
         public async Task SettingsKeepDefaultsAndVehiclesAndResetClearsTheProjects()
         {
-            var screen = await WithApp((app, http) =>
+            var screen = "";
+            await With(app =>
             {
                 var first = app.Run(SignIn.Concat(new[] { "tap Settings", "pick Division Signalling", "pick Project Resignalling East", "tap Vehicle", "tap Add vehicle",
                     "tap Save", "answer Ok", "type 1 ab12 cde", "toggle 2", "tap Save", "answer Ok" }).ToArray());
                 Assert.Contains("*** alert:  - Please fill in all mandatory fields.", Step(After(first, "tap Add vehicle"), "tap Save"));
-                return Task.FromResult(app.Run("wait 2000", "answer OK", "tap Close calls", "tap Add", "menu Vehicle inspections", "tap Add", "pick Vehicle AB12CDE",
-                    "menu Settings", "tap Vehicle", "tap Delete", "tap Defaults", "tap Reset defaults", "tap Profile", "back", "tap Help", "back", "tap About"));
+                screen = app.Run("wait 2000", "answer OK", "tap Close calls", "tap Add", "menu Vehicle inspections", "tap Add", "pick Vehicle AB12CDE",
+                    "menu Settings", "tap Vehicle", "tap Delete", "tap Defaults", "tap Reset defaults", "tap Profile", "back", "tap Help", "back", "tap About");
             });
             var closeCall = Step(screen, "tap Add");
             Assert.Contains("=== Details (CloseCallDetail)", closeCall);
             Assert.Contains("Division [picker] \"Signalling\"", closeCall);
             Assert.Contains("Project [picker] \"Resignalling East\"", closeCall);
             Assert.Contains("Project [picker] \"Resignalling East\"", Step(After(screen, "menu Vehicle inspections"), "tap Add"));
-            Assert.Contains("Vehicle [picker] \"AB12CDE\" choices: AB12CDE | Other\n  Personal vehicle\n  Yes", Step(screen, "pick Vehicle"));
+            Assert.Contains("Vehicle [picker] \"AB12CDE\" choices: AB12CDE | Other\n  Personal vehicle\n  Yes", Step(screen, "pick Vehicle AB12CDE"));
             Assert.Contains("Project [picker] \"Resignalling East\"", Step(screen, "menu Settings"));
             Assert.Contains("[toast] Vehicle AB12CDE Removed", screen);
             var reset = After(screen, "tap Reset defaults");

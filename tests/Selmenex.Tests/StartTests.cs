@@ -12,28 +12,9 @@ namespace Selmenex.Tests
     {
         static readonly string[] Steps = { "Checking the network connection", "Verifying credentials", "Updating user properties", "Loading..." };
 
-        static async Task WithApp(Action<AppRun> test)
-        {
-            var app = new AppRun();
-            await app.InitializeAsync();
-            try
-            {
-                test(app);
-            }
-            finally
-            {
-                await app.DisposeAsync();
-            }
-        }
-
         static string[] Then(params string[] commands)
         {
             return SignIn.Concat(commands).ToArray();
-        }
-
-        static string After(string screen, string command)
-        {
-            return screen.Substring(screen.LastIndexOf("> " + command));
         }
 
         // What the screen printed from this command up to the next command named "until" (or the end).
@@ -77,7 +58,7 @@ namespace Selmenex.Tests
         [Fact]
         public Task DashboardShowsEnvironmentAndVersionAndItsTilesOpenTheirLists()
         {
-            return WithApp(app =>
+            return With(app =>
             {
                 var tiles = new[] { "Life saving rules", "Close calls", "Best practices", "Safety conversations", "Safety briefs", "Starter briefs",
                     "Safety inspections", "Vehicle inspections", "Dust assessments", "Innovation ideas", "Settings" };
@@ -96,7 +77,7 @@ namespace Selmenex.Tests
         [Fact]
         public Task SideMenuFollowsCompanyAndLanguageAndIsRebuiltWhenTheProfileIsSaved()
         {
-            return WithApp(app =>
+            return With(app =>
             {
                 var probes = new[] { "Safety exchanges", "Safety briefs", "Starter briefs", "Safety conversations", "Safety inspections", "Vehicle inspections" };
                 var common = new[] { "Close calls", "Life saving rules", "Dust assessments", "Best practices", "Innovation ideas", "Dashboard", "Settings" };
@@ -128,7 +109,7 @@ namespace Selmenex.Tests
         [Fact]
         public Task ProfileRefusesAnEmailOrNoUserNameAndTheSyncStopsAtAFailedSignIn()
         {
-            return WithApp(app =>
+            return With(app =>
             {
                 app.Settings["SELMENEX_SERVER"] = "127.0.0.1:1";
                 var screen = app.Run("tap Continue", "tap 1", "type User name alice@x.com", "tap Save", "answer OK", "type User name alice", "tap Save", "wait 2000");
@@ -147,7 +128,7 @@ namespace Selmenex.Tests
         [Fact]
         public Task OfflineSyncStopsAtTheNetworkStepAndKeepsTheProfileForTheNextSignIn()
         {
-            return WithApp(app =>
+            return With(app =>
             {
                 app.Settings["SELMENEX_OFFLINE"] = "1";
                 var offline = app.Run("tap Continue", "tap 1", "type User name alice", "tap Save", "wait 2000");
@@ -166,7 +147,7 @@ namespace Selmenex.Tests
         [Fact]
         public Task SignOutAfterTheConfirmClearsTheLocalDataAndReturnsToThePreProfileCheck()
         {
-            return WithApp(app =>
+            return With(app =>
             {
                 var screen = app.Run(Then("tap Close calls", "tap Add", "pick Division Signalling", "pick Project Resignalling East", "type Location Depot A",
                     "pick Site type Depot", "pick Status Open", "type Description Trip hazard", "type Resolution Moved cable", "tap Save",
