@@ -95,6 +95,12 @@ namespace Selmenex.Tests
         /// <summary>Runs the app once with these screen commands (one per line) and returns what the screen printed.</summary>
         public string Run(params string[] commands)
         {
+            return Run((IEnumerable<string>)commands);
+        }
+
+        /// <summary>As above, each command sent as it is enumerated, so a test can act on the server between commands.</summary>
+        public string Run(IEnumerable<string> commands)
+        {
             var root = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Selmenex.sln")))
             {
@@ -115,9 +121,13 @@ namespace Selmenex.Tests
             using (var process = Process.Start(start))
             {
                 var error = process.StandardError.ReadToEndAsync();
-                process.StandardInput.Write(string.Join("\n", commands) + "\nquit\n");
-                process.StandardInput.Close();
                 var output = process.StandardOutput.ReadToEndAsync();
+                foreach (var command in commands.Append("quit"))
+                {
+                    process.StandardInput.Write(command + "\n");
+                    process.StandardInput.Flush();
+                }
+                process.StandardInput.Close();
                 Assert.True(process.WaitForExit(120000), "the app did not quit");
                 Assert.DoesNotContain("Unhandled exception", output.Result);
                 return output.Result;

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using SQLite;
@@ -34,7 +36,7 @@ namespace Selmenex.Tests
                 Assert.Contains("=== Third party (ThirdPartyRequest)", After(screen, "answer Cancel"));
                 Assert.Contains("Jalrebex employees do not need to register.", After(screen, "tap Save"));
                 Assert.Contains("Submitting | (tick.png)", screen);
-                Assert.Contains("=== Confirmation (ThirdPartyConfirmation)", After(screen, "tap Close"));
+                Assert.Contains("=== Confirmation (ThirdPartyConfirmation)", Step(screen, "tap Close"));
                 var approval = Assert.Single(JArray.Parse(await http.GetStringAsync("/admin/approvals")));
                 Assert.Equal("bob@tracks.example|de-DE|pending", approval["Email"] + "|" + approval["Language"] + "|" + approval["Status"]);
                 Assert.Matches("^[0-9]{6}$", (string)approval["Token"]);
@@ -46,16 +48,24 @@ namespace Selmenex.Tests
         {
             await With(async (app, http) =>
             {
-                app.Run(Request.Concat(new[] { "type Email address bob@acme.com", "tap Save", "answer Continue", "wait 3000", "answer OK" }).ToArray());
-                var token = (string)JArray.Parse(await http.GetStringAsync("/admin/approvals"))[0]["Token"];
-                (await http.PostAsync("/admin/approvals/bob@acme.com/approve", null)).EnsureSuccessStatusCode();
+                // The request, its approval on the server and the token all in one run.
+                IEnumerable<string> Confirm()
+                {
+                    JArray approvals = null;
+                    Assert.True(SpinWait.SpinUntil(() => (approvals = JArray.Parse(http.GetStringAsync("/admin/approvals").Result)).Count > 0, 60000));
+                    http.PostAsync("/admin/approvals/bob@acme.com/approve", null).Result.EnsureSuccessStatusCode();
+                    yield return "type Token " + approvals[0]["Token"];
+                }
 
                 string[] add = { "tap Add", "pick Division Signalling", "pick Project Resignalling East", "type Location Depot A", "pick Site type Depot",
                     "pick Status Open", "type Description Trip hazard", "type Resolution Moved cable", "tap Save" };
-                var screen = app.Run(new[] { "wait 2000", "answer OK", "type Token " + token, "tap Continue", "wait 300", "answer OK", "wait 500", "menu Close calls" }
+                var screen = app.Run(Request.Concat(new[] { "type Email address bob@acme.com", "tap Save", "answer Continue", "wait 3000", "answer OK", "tap Close" })
+                    .Concat(Confirm()).Concat(new[] { "tap Continue", "wait 300", "answer OK", "wait 500", "answer OK", "menu Close calls" })
                     .Concat(add).Concat(new[] { "tap Submit", "answer Yes", "wait 3000", "tap Close" }).Concat(add)
-                    .Concat(new[] { "menu Settings", "tap Profile", "tap Remove account", "answer Yes", "wait 1000" }).ToArray());
-                Assert.StartsWith("=== Confirmation (ThirdPartyConfirmation)", screen.Substring(screen.IndexOf("===")));
+                    .Concat(new[] { "menu Settings", "tap Profile", "tap Remove account", "answer Yes", "wait 1000" }));
+                Assert.Contains("=== Confirmation (ThirdPartyConfirmation)", Step(screen, "tap Close"));
+                Assert.Contains($"date: {DateTime.Now:yyyy-MM-dd}", Step(screen, "tap Add"));
+                Assert.Contains("Division [picker] \"\" choices: Track Renewals | Signalling | Electrification", Step(screen, "tap Add"));
                 Assert.Contains("=== Close calls (CloseCallsListView)", After(screen, "menu Close calls"));
                 Assert.Contains("Checking authorisation to submit | (tick.png)", screen);
                 var batch = Assert.Single(JArray.Parse(await http.GetStringAsync("/admin/reports/closecall")));

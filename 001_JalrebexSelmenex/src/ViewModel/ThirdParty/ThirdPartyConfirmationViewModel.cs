@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Jalrebex.Selmenex.Core.Authentication.Controllers;
 using Jalrebex.Selmenex.Core.Constants;
+using Jalrebex.Selmenex.DependancyInterfaces;
 using Jalrebex.Selmenex.Domain.Structures;
 using Jalrebex.Selmenex.Extensions;
 using Jalrebex.Selmenex.Manager;
@@ -89,10 +90,11 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
                     await App.UserDialogs.AlertAsync(Jalrebex.Selmenex.Resx.AppResources.TxtCorrectToken);
                     App.UserDialogs.ShowLoading();
 
-                    // The steps run in this order: save the token, close the modal pages, hide the
-                    // loading indicator, then notify listeners with "Update Hub".
+                    // The steps run in this order: save the token, load the reference data, close the
+                    // modal pages, hide the loading indicator, then notify listeners with "Update Hub".
                     _profile.Token = Token;
                     await SaveProfile();
+                    await DependencyService.Get<IUpdateOnLoad>().CheckforUpdates();
                     await OnTokenMatchNavigateBack(); ;
                     App.UserDialogs.HideLoading();
                     MessagingCenter.Send<ThirdPartyConfirmation>(_parent, "Update Hub");
