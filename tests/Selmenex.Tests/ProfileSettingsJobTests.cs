@@ -59,7 +59,7 @@ namespace Selmenex.Tests
         {
             await With(async (app, http) =>
             {
-                var first = app.Run(SignIn.Concat(new[] { "tap Settings", "tap Profile", "pick Language fr-FR", "tap Save", "wait 3000", "tap Close",
+                var first = app.Run(SignIn.Concat(new[] { "tap Settings", "tap Profile", "pick Language fr-FR", "tap Save", "wait 3000", "tap Close", "tap Settings", "tap Profile",
                     "tap Sign out", "answer Yes", "tap 1", "type User name carol", "tap Save", "wait 3000", "tap Close" }).ToArray());
                 Assert.Contains("=== SELMENEX (PreProfileCheck)", After(first, "answer Yes"));
                 Assert.Contains("\"DefaultLanguage\":\"fr-FR\"", await http.GetStringAsync("/admin/userproperties"));

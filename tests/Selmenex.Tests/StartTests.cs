@@ -151,11 +151,13 @@ namespace Selmenex.Tests
             {
                 var screen = app.Run(Then("tap Close calls", "tap Add", "pick Division Signalling", "pick Project Resignalling East", "type Location Depot A",
                     "pick Site type Depot", "pick Status Open", "type Description Trip hazard", "type Resolution Moved cable", "tap Save",
-                    "menu Settings", "tap Profile", "tap Sign out", "answer No", "tap Sign out", "answer Yes", "wait 1000", "tap 1", "type User name alice", "tap Save", "wait 3000", "tap Close", "menu Close calls"));
+                    "menu Settings", "tap Profile", "tap Sign out", "answer No", "tap Sign out", "answer Yes", "wait 1000", "tap 1", "type User name frank", "tap Save", "wait 3000", "tap Close", "tap Settings", "tap Profile", "menu Close calls"));
                 Assert.Contains("You have 1 close calls to submit", Between(screen, "type Resolution", "menu Settings"));
                 Assert.Contains("=== Profile (Profile)", Between(screen, "answer No", "tap Sign out"));
                 Assert.Contains("=== SELMENEX (PreProfileCheck)", Between(screen, "answer Yes", "tap 1"));
                 Assert.Contains("User name [entry] \"\"", Between(screen, "tap 1", "type"));
+                Assert.Contains("=== Dashboard (DashboardView)", Step(screen, "tap Close", true));
+                Assert.Contains("User name [entry] \"frank\"", After(screen, "tap Profile"));
                 Assert.Contains("You have 0 close calls to submit", After(screen, "menu Close calls"));
             });
         }

@@ -74,13 +74,18 @@ namespace Jalrebex.Selmenex.View.Feedback
 
         private async void BtnClose_OnClicked(object sender, EventArgs e)
         {
-            // After a good sync every modal of the sign-in flow closes; otherwise only this page.
+            // After a good sync every modal of the sign-in flow closes and the dashboard shows, also for a
+            // sign-in started from Settings > Profile; otherwise only this page closes.
             var navigation = Xamarin.Forms.Application.Current.MainPage.Navigation;
             do
             {
                 await navigation.PopModalAsync();
             }
             while (_succeeded && navigation.ModalStack.Count > 0);
+            if (_succeeded)
+            {
+                App.homeView.NavigateTo(new Root.MenuItem { TargetType = typeof(Pages.Home.DashboardView) });
+            }
         }
     }
 }
