@@ -68,7 +68,7 @@ namespace Jalrebex.Selmenex
 
         /// <summary>
         /// The constructor calls this without awaiting it and every exception in the try block is
-        /// swallowed, so MainPage is only set if LoadCompleted fires.
+        /// tracked, so MainPage is only set if LoadCompleted fires.
         /// </summary>
         private async void Init()
         {
@@ -121,8 +121,9 @@ namespace Jalrebex.Selmenex
 
                 await ProfileManager.LoadAsync();
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                AppCentreAnalytics.Error.Track(e);
             }
 
             // Assigned only after the load has been awaited or has thrown, and ClearAccount relies
@@ -259,7 +260,8 @@ namespace Jalrebex.Selmenex
             // pushed as an animated modal.
             if (Current.MainPage.Navigation.ModalStack.Count > 0)
             {
-                await Current.MainPage.Navigation.PopToRootAsync();
+                while (Current.MainPage.Navigation.ModalStack.Count > 0)
+                    await Current.MainPage.Navigation.PopModalAsync();
 
                 await Current.MainPage.Navigation.PushModalAsync(new NavigationPage(new View.PreProfileCheck()), true);
             }

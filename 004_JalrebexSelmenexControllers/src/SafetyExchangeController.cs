@@ -161,7 +161,7 @@ namespace Jalrebex.Selmenex.Controllers
         }
         
         /// <summary>
-        /// The only update whose failure is logged and swallowed; callers are not told it failed.
+        /// A failure is logged and passed on to the caller.
         /// </summary>
         public async Task Update(SafetyExchangeBehaviour item)
         {
@@ -174,6 +174,7 @@ namespace Jalrebex.Selmenex.Controllers
                 catch(Exception wtf)
                 {
                     _logger.LogError(wtf, "Update Fail with exception");
+                    throw;
                 }
             }
         }

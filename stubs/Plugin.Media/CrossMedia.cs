@@ -1,4 +1,5 @@
 // Stand-in for Plugin.Media (the camera and photo library): the camera takes a blank placeholder image,
+// stored as the device stores it, under the user's Pictures folder in the options' Directory with its Name;
 // and the library pick returns the file named by SELMENEX_PHOTO, or nothing (a cancelled pick) when unset.
 using System;
 using System.IO;
@@ -28,7 +29,8 @@ namespace Plugin.Media
 
         public Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options)
         {
-            var path = Path.GetTempFileName();
+            var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Pictures", options.Directory);
+            var path = Path.Combine(Directory.CreateDirectory(folder).FullName, options.Name);
             File.WriteAllBytes(path, Placeholder);
             return Task.FromResult(new MediaFile(path));
         }

@@ -67,11 +67,13 @@ namespace Selmenex.Tests
         {
             var app = new AppRun();
             await app.InitializeAsync();
+            // A device whose time format has its own AM/PM words, so a stored time is read back in that culture.
+            app.Settings["LC_ALL"] = "ko_KR.UTF-8";
             try
             {
                 var screen = app.Run(SignIn.Concat(new[] { "tap Settings", "pick Division Signalling", "pick Project Resignalling East", "menu Close calls",
                     "tap Add", "wait 500", "tap Save", "answer OK", "type Location Depot A", "pick Site type Depot", "pick Status Open", "type Description Trip hazard",
-                    "type Resolution Moved cable", Tomorrow, "tap Save", "answer OK", Yesterday, "tap GPS", "wait 520", "answer Close", "tap Images", "wait 500",
+                    "type Resolution Moved cable", Tomorrow, "tap Save", "answer OK", Yesterday, "time time 09:15", "tap GPS", "wait 520", "answer Close", "tap Images", "wait 500",
                     "tap Gallery", "wait 501", "tap Camera", "wait 502", "tap 2", "wait 503", "tap Image 1", "wait 504", "tap 2", "wait 505", "back", "tap Save", "wait 506",
                     "tap Add", "wait 507", "type Location X", "pick Site type Office", "pick Status Open", "type Description Second", "type Resolution R", Yesterday,
                     "tap Save", "wait 508", "tap 5", "wait 509", "tap Trip hazard", "wait 510", "pick Status Closed", "tap Save", "wait 511", "tap Trip hazard", "wait 512" }).ToArray());
@@ -86,6 +88,7 @@ namespace Selmenex.Tests
                 Assert.Contains("You have 2 close calls", Step(screen, "wait 508"));
                 Assert.Contains("You have 1 close calls", Step(screen, "wait 509"));
                 Assert.Contains("Status [picker] \"Closed\"", Step(screen, "wait 512"));
+                Assert.Contains("time: 09:15", Step(screen, "wait 512"));
 
                 app.Settings["SELMENEX_OFFLINE"] = "1";
                 screen = app.Run("answer OK", "menu Close calls", "tap Submit", "answer Yes", "wait 3000", "tap Close", "wait 500");

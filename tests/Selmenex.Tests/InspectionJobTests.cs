@@ -71,8 +71,11 @@ namespace Selmenex.Tests
                 Assert.Contains("You have 0 out of 1 vehicle inspections to submit", Last(screen));
                 Assert.Contains("Submit (button, disabled)", Last(screen));
 
-                screen = app.Run("wait 2000", "answer OK", "tap Vehicle inspections", "tap AB12CDE", "tap Save", "toggle 1", "type 4 lamp out", "tap Save",
+                // The app is closed at the fit-to-drive question, so the stored answers are opened again and saved once more.
+                app.Run("wait 2000", "answer OK", "tap Vehicle inspections", "tap AB12CDE", "tap Save", "toggle 1", "type 4 lamp out", "tap Save", "answer Continue");
+                screen = app.Run("wait 2000", "answer OK", "tap Vehicle inspections", "tap AB12CDE", "tap Save", "tap Save",
                     "answer Continue", "answer Yes", "tap Submit", "answer Yes", "wait 5000", "tap Close");
+                Assert.Contains("[4] Comments [entry] \"lamp out\"", screen);
                 Assert.Contains("Uploading vehicle inspections... | (tick.png)", screen);
                 Assert.Contains("You have 0 out of 0 vehicle inspections to submit", Last(screen));
 

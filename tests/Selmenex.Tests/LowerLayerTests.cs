@@ -149,6 +149,20 @@ namespace Selmenex.Tests
         }
 
         [Fact]
+        public async Task AFailedBehaviourUpdateReachesTheCaller()
+        {
+            var connection = new SafetyExchangeConnection("SafetyExchange", NewDb());
+            var commands = new SafetyExchangeCommandService(connection);
+            var controller = new SafetyExchangeController(commands, new SafetyExchangeQueryService(connection), NullLogger.Instance);
+            await controller.ClearDown();
+            var behaviour = new SafetyExchangeBehaviour { SafetyExchangeId = 1, HeaderId = 7 };
+            await controller.Add(behaviour);
+            await commands.DropSafetyExchangeBehaviourTable();
+
+            await Assert.ThrowsAnyAsync<Exception>(() => controller.Update(behaviour));
+        }
+
+        [Fact]
         public async Task VehicleInspectionDeleteRemovesItsAnswers()
         {
             var connection = new VehicleInspectionConnection("VehicleInspection", NewDb());

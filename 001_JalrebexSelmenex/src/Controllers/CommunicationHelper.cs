@@ -51,8 +51,7 @@ namespace Jalrebex.Selmenex.Controllers
 
         /// <summary>
         /// Returns true only when the service answered with a success status. On any exception it
-        /// falls back to the cached document and still returns true, so a caller cannot tell a
-        /// thrown error from a fresh load.
+        /// falls back to the cached document and returns false, as for a failed response.
         /// </summary>
         public async Task<bool> LoadApplicationDocument()
         {
@@ -90,7 +89,7 @@ namespace Jalrebex.Selmenex.Controllers
             {
                 AppCentreAnalytics.Error.Track(e);
                 await SetDefaultConfig();
-                return true;
+                return false;
             }
         }
 

@@ -51,6 +51,7 @@ namespace Jalrebex.Selmenex.Controllers
         {
             AddAuthorizationHeader(profile);  
 
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             return await _client.GetAsync(requestUri);
@@ -67,6 +68,7 @@ namespace Jalrebex.Selmenex.Controllers
         {
             AddAuthorizationHeader(profile);
 
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             return await _client.PostAsync(requestUri, content);
@@ -104,6 +106,7 @@ namespace Jalrebex.Selmenex.Controllers
         {
             AddAuthorizationHeader(token);
 
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("text/xml"));
 
             return await _client.PostAsync(requestUri, content);
@@ -115,6 +118,7 @@ namespace Jalrebex.Selmenex.Controllers
         /// </summary>
         public async Task<HttpResponseMessage> SendXmlAsync(HttpRequestMessage message)
         {
+            _client.DefaultRequestHeaders.Accept.Clear();
             _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/xml"));
             return await _client.SendAsync(message);
         }

@@ -878,11 +878,11 @@ namespace Jalrebex.Selmenex.Extensions
             // Sets the Authorization header on the client's defaults, not on this one request, so
             // it also applies to any later call on the same client.
             webClient.DefaultRequestHeaders.Authorization = profile.GetAuthorizationHeader();
-            // Adds to the client's default headers, so the name is also sent on every later
-            // request made through this HttpClient instance.
-            webClient.DefaultRequestHeaders.Add("fileName", fileName);
+            // The name goes on this request alone, not on the client's default headers.
+            var request = new HttpRequestMessage(HttpMethod.Post, uri) { Content = content };
+            request.Headers.Add("fileName", fileName);
 
-            return await webClient.PostAsync(uri, content);
+            return await webClient.SendAsync(request);
         }
 
         public static async Task<HttpResponseMessage> PostByteArraySync(

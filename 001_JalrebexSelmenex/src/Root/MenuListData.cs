@@ -35,8 +35,8 @@ namespace Jalrebex.Selmenex.Root
             bool roOrAr = false;
 
 
-            // The list is filled on a background task, so it is still empty when the constructor
-            // returns, and items appear after the owner has already bound to it.
+            // The list is filled on a background task that the constructor waits for, so it is
+            // complete before the owner binds to it.
             Task.Run(async () =>
             {
                 dutch = await IsDutchLang();
@@ -75,7 +75,7 @@ namespace Jalrebex.Selmenex.Root
                 Add(new MenuItem { SystemTitle = MenuConfigItems.BestPractices, Title = AppResources.TxtBestPractices, IconSource = "menuicon_bp.png", TargetType = typeof(BestPracticeListView) });
                 Add(new MenuItem { SystemTitle = MenuConfigItems.Innovations, Title = AppResources.TxtInnovationIdea, IconSource = "menuicon_in.png", TargetType = typeof(InnovationsListView) });
                 Add(new MenuItem { SystemTitle = MenuConfigItems.Profile, Title = AppResources.TxtSettings, IconSource = "menuicon_settings.png", TargetType = typeof(View.Settings) });
-            });
+            }).Wait();
         }
 
         /// <summary>

@@ -31,8 +31,7 @@ namespace Jalrebex.Selmenex.Root
         }
 
         /// <summary>
-        /// Builds a fresh list and rebinds, since the list is filled in the background and raises
-        /// no change notifications.
+        /// Builds a fresh list and rebinds, since the list raises no change notifications.
         /// </summary>
         public void RefreshData()
         {

@@ -27,12 +27,11 @@ namespace Jalrebex.Selmenex.Root
             FlowDirection = Device.FlowDirection;
             _configController = StartUp.ServiceProvider.GetService<IConfigController>();
 
-            // Language setup runs without being awaited, so the pages below may be built before it
-            // finishes.
+            // Language setup is waited for, so the pages below are built in the configured language.
             Task.Run(async () =>
             {
                 await App.ConfigureLanguage();
-            });
+            }).Wait();
 
             var displayPage = new DashboardView();
             menuPage = new MenuPage();

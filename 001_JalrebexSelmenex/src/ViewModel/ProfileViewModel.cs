@@ -414,9 +414,12 @@ namespace Jalrebex.Selmenex.ViewModel
         internal async Task Save()
         {
             // The handler is attached before SaveAsync so that a SaveCompleted raised during the
-            // save is caught. Each call to Save attaches another handler.
-            App.ProfileManager.SaveCompleted += (s, e) =>
+            // save is caught. Each call to Save attaches its own handler, which detaches itself.
+            EventHandler<ProfileManagerEventArgs> saved = null;
+            saved = (s, e) =>
                 {
+                    // Detached as it runs, so it serves this one save and is not run again by later ones.
+                    App.ProfileManager.SaveCompleted -= saved;
                     App.Profile = e.Profile;
                     App.CurrentApplicationConfiguration = Developer.CreateApplicationSetting();
                     App.ApplicationConfiguration = Developer.CreateApplicationConfiguration();
@@ -441,6 +444,7 @@ namespace Jalrebex.Selmenex.ViewModel
                         this.SaveComplete(this, new EventArgs());
                     }
                 };
+            App.ProfileManager.SaveCompleted += saved;
 
             await App.ProfileManager.SaveAsync(Profile);
         }

@@ -108,6 +108,8 @@ namespace Jalrebex.Selmenex.ViewModel
                     SIHeaders.Add(entityItem);
                 }
             }
+            // Bound views are told of the new list once it is filled.
+            OnPropertyChanged(nameof(SIHeaders));
         }
 
 

@@ -7,10 +7,7 @@ namespace Jalrebex.Selmenex.Dto.Models
     {
         private const int MaxPageSize = 500;
         public int PageNumber { get; set; } = 1;
-        /// <summary>
-        /// Public auto-property, so assigning it directly skips the 500 cap.
-        /// </summary>
-        public int _pageSize { get; set; } = 10;
+        private int _pageSize = 10;
         public int PageSize
         {
             get { return _pageSize; }

@@ -242,27 +242,22 @@ namespace Jalrebex.Selmenex.Pages.Home
             App.homeView.NavigateTo(data.First(p => p.SystemTitle == MenuConfigItems.CloseCalls));
         }
 
-        private void TapGestureRecognizerSafetyConvos_OnTapped(object sender, EventArgs e)
+        private async void TapGestureRecognizerSafetyConvos_OnTapped(object sender, EventArgs e)
         {
-            // Runs on a thread-pool thread, so NavigateTo is called off the UI thread; exceptions
-            // inside are not observed.
-            Task.Run(async () =>
+            // Awaited on the UI thread, so NavigateTo runs there.
+            // The two companies here are matched by literal names, not by the defaults
+            // constants used in Configure.
+            var companyUorF = await IsDefaultCompanyUkorFrance();
+            if (companyUorF == true)
             {
-                // The two companies here are matched by literal names, not by the defaults
-                // constants used in Configure.
-                var companyUorF = await IsDefaultCompanyUkorFrance();
-                if (companyUorF == true)
-                {
-                    App.homeView.NavigateTo(
-                        data.First(p => p.SystemTitle == MenuConfigItems.SafetyExchanges));
-                }
-                else
-                {
-                    App.homeView.NavigateTo(
-                        data.First(p => p.SystemTitle == MenuConfigItems.SafetyConversations));
-                }
-
-            });
+                App.homeView.NavigateTo(
+                    data.First(p => p.SystemTitle == MenuConfigItems.SafetyExchanges));
+            }
+            else
+            {
+                App.homeView.NavigateTo(
+                    data.First(p => p.SystemTitle == MenuConfigItems.SafetyConversations));
+            }
         }
 
         private void TapGestureRecognizerInno_OnTapped(object sender, EventArgs e)

@@ -174,6 +174,8 @@ namespace Jalrebex.Selmenex.View.BestPractice
             deleteButtonTapped = new TapGestureRecognizer();
             deleteButtonTapped.Tapped += async (object sender, EventArgs e) =>
             {
+                // Hidden so a second tap cannot start another delete while this one runs.
+                deleteButton.IsVisible = false;
                 await _bpController.Delete(ViewModel.FeatureImage);
                 if (Device.RuntimePlatform == "Android")
                 {

@@ -162,6 +162,8 @@ namespace Jalrebex.Selmenex.View.SafetyBrief
             deleteButtonTapped = new TapGestureRecognizer();
             deleteButtonTapped.Tapped += async (sender, e) =>
             {
+                // Hidden so a second tap cannot start another delete while this one runs.
+                deleteButton.IsVisible = false;
                 // The delete is awaited before closing, so the page stays open until the
                 // controller finishes.
                 await _sbController.Delete(((FeatureImageViewModel)BindingContext).FeatureImage);

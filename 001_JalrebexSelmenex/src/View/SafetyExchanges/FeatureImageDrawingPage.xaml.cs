@@ -171,6 +171,8 @@ namespace Jalrebex.Selmenex.View.SafetyExchanges
             deleteButtonTapped = new TapGestureRecognizer();
             deleteButtonTapped.Tapped += async (sender, e) =>
             {
+                // Hidden so a second tap cannot start another delete while this one runs.
+                deleteButton.IsVisible = false;
                 await _seController.Delete(ViewModel.FeatureImage);
                 // The list is messaged only on Android, and here before this page is popped.
                 if (Device.RuntimePlatform == Device.Android)

@@ -158,7 +158,9 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
         public void Configure()
         {
             var currentHeaderId = 0;
-            var itemList = _viewModel.VIQuestionConfigs.ToList();
+            // Only sections still in _headerIdList are drawn; ManageEdit has removed those shown
+            // from saved answers.
+            var itemList = _viewModel.VIQuestionConfigs.Where(p => _headerIdList.Contains(p.HeaderId)).ToList();
             foreach (var itemConfig in itemList)
             {
                 if (itemConfig.HeaderId != currentHeaderId)
@@ -390,7 +392,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
         {
             var switchcontrol = new Switch
             {
-                StyleId = $"Group={itemConfig.QuestionId}",
+                StyleId = $"Group={itemConfig.ConfigId}",
             };
 
             // Only an answer of 1 turns the switch on, so any other stored value shows as off and
@@ -406,7 +408,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
         {
             var switchcontrol = new SwitchLabelControl
             {
-                StyleId = $"Group={itemConfig.QuestionId}",
+                StyleId = $"Group={itemConfig.ConfigId}",
             };
 
             if (ans.Answer == 1)
@@ -423,7 +425,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
             var picker = new Picker
             {
                 Title = AppResources.TxtPleaseSelect,
-                StyleId = $"Group={itemConfig.QuestionId}",
+                StyleId = $"Group={itemConfig.ConfigId}",
                 TextColor = Color.DimGray
             };
             var pickerList = new List<string>();
@@ -603,10 +605,8 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                         {
                             var control = (SwitchLabelControl)qElement;
 
-                            // StyleId holds "Group=<id>" with nothing after the id, so a "?" is
-                            // appended to give GetSubstringFromName an end marker. Note that
-                            // ConfigFromViewModel builds this id from QuestionId while new rows
-                            // use ConfigId, and the value is saved as ConfigId.
+                            // StyleId holds "Group=<config id>" with nothing after the id, so a "?"
+                            // is appended to give GetSubstringFromName an end marker.
                             var qid = int.Parse(GetSubstringFromName(control.StyleId + "?", "Group="));
                             // currentHeaderId never changes in this loop, so HeaderId is always
                             // saved as 0.

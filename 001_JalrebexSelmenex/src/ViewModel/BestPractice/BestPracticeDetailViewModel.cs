@@ -361,7 +361,7 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                     // A culture change between saving and loading can make this parse fail.
                     EventDate = DateTime.Parse(BestPractice.EventDate, CultureInfo.CurrentCulture);
                     EventTime = DateTime.ParseExact(BestPractice.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(),
-                        CultureInfo.InvariantCulture).TimeOfDay;
+                        CultureInfo.CurrentCulture).TimeOfDay;
                 }
                 catch (FormatException ex)
                 {

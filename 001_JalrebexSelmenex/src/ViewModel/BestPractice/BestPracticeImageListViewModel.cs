@@ -112,6 +112,9 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                     // An empty array, from no camera or a cancelled capture, still opens the
                     // drawing page.
                     img.Data = await FireUpCamera();
+                    // An empty array means the camera was cancelled or is missing, so no drawing page opens.
+                    if (img.Data.Length == 0)
+                        return;
                     var imgDraw = new NavigationPage(new View.BestPractice.FeatureImageDrawingPage(img.Data, img));
                     await _navigation.PushModalAsync(imgDraw);
                 }
@@ -145,7 +148,7 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                 CompressionQuality = 30,
                 DefaultCamera = CameraDevice.Rear,
                 Directory = "SELMENEX",
-                Name = $"{DateTime.Now}.jpg"
+                Name = $"{DateTime.Now:yyyyMMdd_HHmmss}.jpg"
             };
 
 
@@ -157,7 +160,8 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
 
 
             // The stream is fully copied before the media file is disposed.
-            var img = ImageToByteArray(file.GetStream());
+            using var fileStream = file.GetStream();
+            var img = ImageToByteArray(fileStream);
             file.Dispose();
             return img;
         }
@@ -213,7 +217,7 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                     return;
 
 
-                var input = file.GetStream();
+                using var input = file.GetStream();
                 file.Dispose();
 
                 var drawView = new NavigationPage(new View.BestPractice.FeatureImageDrawingPage

@@ -154,6 +154,9 @@ public class CloseCallImageListViewModel : BaseViewModel
                 // FireUpCamera returns an empty array when there is no camera or the user cancels,
                 // and the drawing page still opens in that case.
                 hi.Data = await FireUpCamera();
+                // An empty array means the camera was cancelled or is missing, so no drawing page opens.
+                if (hi.Data.Length == 0)
+                    return;
                 var nav = new NavigationPage(new DrawingPage(hi.Data, new HazardImage() { CloseCallId = ParentCloseCall.CloseCallId }));
                 await _navigation.PushModalAsync(nav);
             }
@@ -217,7 +220,7 @@ public class CloseCallImageListViewModel : BaseViewModel
             // A null result means the user closed the picker without choosing.
             if (img is null) { return; }
 
-            var result = img.GetStream();
+            using var result = img.GetStream();
             img.Dispose();
 
             var nav = new NavigationPage(new DrawingPage(ImageToByteArray(result), new HazardImage() { CloseCallId = ParentCloseCall.CloseCallId }));
@@ -253,13 +256,14 @@ public class CloseCallImageListViewModel : BaseViewModel
             CompressionQuality = 30,
             DefaultCamera = CameraDevice.Rear,
             Directory = "SELMENEX",
-            Name = DateTime.Now + ".jpg"
+            Name = DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpg"
         });
 
         // A null result means the user cancelled the camera.
         if (m is null) { return new byte[0]; }
 
-        var result = ImageToByteArray(m.GetStream());
+        using var mStream = m.GetStream();
+        var result = ImageToByteArray(mStream);
 
         m.Dispose();
 

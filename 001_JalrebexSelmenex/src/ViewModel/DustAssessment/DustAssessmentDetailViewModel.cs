@@ -636,8 +636,10 @@ namespace Jalrebex.Selmenex.ViewModel.DustAssessment
 
                         await _navigation.PopAsync(); // back to the list
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
+                        // A failed save keeps the page open and tells the user.
+                        await App.UserDialogs.AlertAsync(e.Message, AppResources.TxtSystemMessage, AppResources.TxtOk);
                     }
                 }
                 else
@@ -727,8 +729,10 @@ namespace Jalrebex.Selmenex.ViewModel.DustAssessment
                     await _daController.Update(DustAssessment);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Error.Track(e);
+                throw;
             }
         }
 

@@ -84,7 +84,7 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 _updatedTests.Add(new Model.Test { Id = p + 1, Title = item.Text, Image = "icon_wait.png" });
                 }
             // The short delay lets the waiting rows render before the sync starts.
-            await Task.Delay(300).ContinueWith(p => Execute());
+            await Task.Delay(300).ContinueWith(p => Execute()).Unwrap();
             }
         #endregion
 
@@ -141,7 +141,15 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 });
             };
 
-            await _connectionTests.Execute();
+            try
+            {
+                await _connectionTests.Execute();
+            }
+            catch (Exception e)
+            {
+                // A failed step still ends here, so the loading dialog below is closed.
+                AppCentreAnalytics.Error.Track(e);
+            }
 
             App.UserDialogs.HideLoading();
             }

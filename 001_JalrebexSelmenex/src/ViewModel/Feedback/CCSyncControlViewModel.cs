@@ -84,7 +84,7 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 }
 
             //***** allow the test to render then start
-            await Task.Delay(300).ContinueWith(p => Execute());
+            await Task.Delay(300).ContinueWith(p => Execute()).Unwrap();
             }
 
         /// <summary>
@@ -115,7 +115,15 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 });
             };
 
-            await _connectionTests.Execute();
+            try
+            {
+                await _connectionTests.Execute();
+            }
+            catch (Exception e)
+            {
+                // A failed step still ends here, so the loading dialog below is closed.
+                AppCentreAnalytics.Error.Track(e);
+            }
 
             // The loading dialog opened in Start closes only here, after every step has run.
             App.UserDialogs.HideLoading();

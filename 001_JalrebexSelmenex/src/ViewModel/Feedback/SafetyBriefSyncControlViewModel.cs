@@ -74,9 +74,8 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 Tests.Add(new Test { Id = (i + 1), Title = item.Text, Image = "icon_wait.png" });
                 _updatedTests.Add(new Test { Id = (i + 1), Title = item.Text, Image = "icon_wait.png" });
             }
-            // The continuation returns Execute's task without awaiting it, so Start completes
-            // before the sync itself has run.
-            await Task.Delay(300).ContinueWith(p => Execute());
+            // Unwrap awaits Execute itself, so Start completes once the sync has run.
+            await Task.Delay(300).ContinueWith(p => Execute()).Unwrap();
         }
 
         /// <summary>
@@ -129,7 +128,15 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 });
             };
 
-            await _connectionTests.Execute();
+            try
+            {
+                await _connectionTests.Execute();
+            }
+            catch (Exception e)
+            {
+                // A failed step still ends here, so the loading dialog below is closed.
+                AppCentreAnalytics.Error.Track(e);
+            }
 
             App.UserDialogs.HideLoading();
         }

@@ -75,9 +75,8 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 Tests.Add(new Test { Id = (i + 1), Title = item.Text, Image = "icon_wait.png" });
                 _updatedTests.Add(new Test { Id = (i + 1), Title = item.Text, Image = "icon_wait.png" });
             }
-            // The continuation returns Execute's task unawaited, so Start returns before the sync
-            // finishes.
-            await Task.Delay(300).ContinueWith(p => Execute());
+            // Unwrap awaits Execute itself, so Start returns once the sync has finished.
+            await Task.Delay(300).ContinueWith(p => Execute()).Unwrap();
         }
 
         /// <summary>
@@ -123,7 +122,15 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                 });
             };
 
-            await _connectionTests.Execute();
+            try
+            {
+                await _connectionTests.Execute();
+            }
+            catch (Exception e)
+            {
+                // A failed step still ends here, so the loading dialog below is closed.
+                AppCentreAnalytics.Error.Track(e);
+            }
 
             App.UserDialogs.HideLoading();
         }

@@ -75,9 +75,8 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
             }
 
             // The short delay lets the loading dialog and the waiting rows render before the
-            // checks run; ContinueWith returns the inner task, so this await does not wait for
-            // Execute to finish.
-            await Task.Delay(300).ContinueWith(p => Execute());
+            // checks run; Unwrap makes this await wait for Execute to finish.
+            await Task.Delay(300).ContinueWith(p => Execute()).Unwrap();
         }
 
         void UpdateUi(string id, string status)
@@ -133,7 +132,15 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
                });
             };
 
-            await _connectionTests.Execute();
+            try
+            {
+                await _connectionTests.Execute();
+            }
+            catch (Exception e)
+            {
+                // A failed step still ends here, so the loading dialog below is closed.
+                AppCentreAnalytics.Error.Track(e);
+            }
             
 
             // The loading dialog stays up until every check has completed, and is not hidden if

@@ -304,7 +304,7 @@ namespace Jalrebex.Selmenex.ViewModel.Innovations
                 // EventDate was written in round-trip "O" form, which DateTime.Parse accepts. The
                 // offset is converted to local time.
                 InnovationDate = DateTime.Parse(Innovation.EventDate, CultureInfo.CurrentCulture);
-                InnovationTime = DateTime.ParseExact(Innovation.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(), CultureInfo.InvariantCulture).TimeOfDay;
+                InnovationTime = DateTime.ParseExact(Innovation.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(), CultureInfo.CurrentCulture).TimeOfDay;
                 }
             catch (FormatException fe)
                 {

@@ -129,6 +129,9 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
                     // An empty array comes back when no camera exists or the user cancels, and the
                     // drawing page still opens with it.
                     img.Data = await FireUpCamera();
+                    // An empty array means the camera was cancelled or is missing, so no drawing page opens.
+                    if (img.Data.Length == 0)
+                        return;
                     var navPage = new NavigationPage(new FeatureImageDrawingPage(img.Data, img));
 
                     await _navigation.PushModalAsync(navPage);
@@ -165,7 +168,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
             {
                 AllowCropping = true,
                 Directory = "SELMENEX",
-                Name = $"{DateTime.Now}.jpg",
+                Name = $"{DateTime.Now:yyyyMMdd_HHmmss}.jpg",
                 PhotoSize = PhotoSize.Medium,
                 CompressionQuality = 30,
                 DefaultCamera = Plugin.Media.Abstractions.CameraDevice.Rear
@@ -177,7 +180,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 
             if (imageFile == null) return new byte[]{};
 
-            var data = ImageToByteArray(imageFile.GetStream());
+            using var imageFileStream = imageFile.GetStream();
+            var data = ImageToByteArray(imageFileStream);
 
             // The bytes are copied out before the media file is disposed.
             imageFile.Dispose();
@@ -254,7 +258,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 
                 // The stream is taken before the file is disposed and read only afterwards, when
                 // the page is built.
-                var attachedImage = imageFile.GetStream();
+                using var attachedImage = imageFile.GetStream();
                 imageFile.Dispose();
 
                 var navPage = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(attachedImage), new FeatureImage() { ParentId = ParentSafetyBrief.Id }));

@@ -227,9 +227,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
             set
             {
                 _safetyBehaviourItems = value;
-                // The change notice names LifeSavingRuleItems, not this property, so bindings to
-                // SafetyBehaviourItems are not told of the change.
-                OnPropertyChanged("LifeSavingRuleItems");
+                OnPropertyChanged(nameof(SafetyBehaviourItems));
             }
         }
 
@@ -481,6 +479,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
                             {
                                 // The option exists in the current configuration, so only the
                                 // saved item is added to it. Rows with ItemId -1 add nothing here.
+                                // The type's comments come from the saved rows here too.
+                                SafetyBehaviourTypes.FirstOrDefault(p => p.Id == btype.Id).Comments = exb.Comments;
                                 if (exb.ItemId != -1)
                                 {
                                     //Get the behaviour choice

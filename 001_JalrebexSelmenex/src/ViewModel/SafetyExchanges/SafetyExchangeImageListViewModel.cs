@@ -120,6 +120,9 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
                     // FireUpCamera returns an empty array when there is no camera or the capture
                     // is cancelled, and the drawing page still opens with those bytes.
                     img.Data = await FireUpCamera();
+                    // An empty array means the camera was cancelled or is missing, so no drawing page opens.
+                    if (img.Data.Length == 0)
+                        return;
                     // The page gets a fresh FeatureImage with the same ParentId, not img, so
                     // img.Data serves only as the first argument.
                     var page = new NavigationPage(new FeatureImageDrawingPage(img.Data,
@@ -178,7 +181,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
 
                 // The stream is taken before the file is disposed and read afterwards in
                 // ImageToByteArray.
-                var ufile = photo.GetStream();
+                using var ufile = photo.GetStream();
 
                 photo.Dispose();
                 var page = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(ufile),
@@ -207,7 +210,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
                 {
                     AllowCropping = true,
                     Directory = "SELMENEX",
-                    Name = DateTime.Now + ".jpg",
+                    Name = DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpg",
                     PhotoSize = PhotoSize.Medium,
                     CompressionQuality = 30,
                     DefaultCamera = CameraDevice.Rear
@@ -218,7 +221,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
 
             // Bytes are copied out before Dispose so the returned array does not depend on the
             // file.
-            var imageBytes = ImageToByteArray(file.GetStream());
+            using var fileStream = file.GetStream();
+            var imageBytes = ImageToByteArray(fileStream);
             file.Dispose();
             return imageBytes;
         }

@@ -275,8 +275,16 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
             {
                 if(DateConsistent())
                 {
-                    await SaveDetails();
-                    GoToSIHeaderPage();
+                    try
+                    {
+                        await SaveDetails();
+                        GoToSIHeaderPage();
+                    }
+                    catch (Exception e)
+                    {
+                        // A failed save keeps the form open and tells the user.
+                        await App.UserDialogs.AlertAsync(e.Message, AppResources.TxtSystemMessage, AppResources.TxtOk);
+                    }
                 }
                 else
                 {
@@ -339,8 +347,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 else
                     await _siController.Update(SafetyInspection);
             }
-            catch(Exception)
+            catch(Exception e)
             {
+                AppCentreAnalytics.Error.Track(e);
+                throw;
             }            
         }
 

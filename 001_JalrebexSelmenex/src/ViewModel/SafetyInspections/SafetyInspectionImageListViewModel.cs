@@ -140,6 +140,9 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 if (status == PermissionStatus.Granted)
                 {
                     img.Data = await FireUpCamera();
+                    // An empty array means the camera was cancelled or is missing, so no drawing page opens.
+                    if (img.Data.Length == 0)
+                        return;
                     var modalPage = new NavigationPage(new FeatureImageDrawingPage(img.Data!, img));
                     await _navigation.PushModalAsync(modalPage);                                
                 }
@@ -172,7 +175,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 DefaultCamera = CameraDevice.Rear,
                 AllowCropping = true,
                 Directory = "SELMENEX",
-                Name = $"{DateTime.Now.ToString()}.jpg"
+                Name = $"{DateTime.Now:yyyyMMdd_HHmmss}.jpg"
             };
 
             var result = await CrossMedia.Current.TakePhotoAsync(storeCameraMediaOptions);
@@ -183,7 +186,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
             }
             // The bytes are copied out before the media file is disposed, since the stream comes
             // from that file.
-            var imageData = ImageToByteArray(result.GetStream());
+            using var resultStream = result.GetStream();
+            var imageData = ImageToByteArray(resultStream);
             result.Dispose();
             return imageData;
         }
@@ -238,7 +242,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 // The stream is taken before the file is disposed and is read only afterwards, in
                 // ImageToByteArray, so this order relies on the stream staying readable after
                 // disposal.
-                var stream = selectedImageFile.GetStream();
+                using var stream = selectedImageFile.GetStream();
                 selectedImageFile.Dispose();
                 var modalPage = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(stream)!, new FeatureImage() { ParentId = ParentSafetyInspection!.SafetyInspectionId }));
                 // Unlike the other pushes, this one goes through the main page's navigation rather

@@ -52,9 +52,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                     return;
 
                 _siquestionconfig = value;
-                // Notifies "SIHeaders" rather than SIQuestionConfigs, so bindings on
-                // SIQuestionConfigs are not refreshed by this setter.
-                OnPropertyChanged("SIHeaders");
+                OnPropertyChanged(nameof(SIQuestionConfigs));
             }
         }
 
@@ -92,6 +90,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
 
         public async Task Save(bool createCCs)
         {
+            // Only this save's close calls are queued; the caller reads them after it returns.
+            SICloseCalls.Clear();
             foreach (var answer in _safetyinspectionanswers)
             {
                 // An id below 1 marks an answer not yet stored, so it is added; stored answers are
@@ -213,8 +213,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
         }
 
         /// <summary>
-        /// Adds each queued close call one at a time; the list is not cleared, so a second Save
-        /// call sends earlier ones again.
+        /// Adds each queued close call one at a time; Save empties the queue first, so a second
+        /// Save call does not send earlier ones again.
         /// </summary>
         private async Task CreateCloseCalls()
         {

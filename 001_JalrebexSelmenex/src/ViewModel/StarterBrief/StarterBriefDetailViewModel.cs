@@ -391,7 +391,7 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
 					EventDate = DateTime.Parse(StarterBrief.EventDate, CultureInfo.CurrentCulture);
 
 					EventTime = DateTime.ParseExact(StarterBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(),
-						CultureInfo.InvariantCulture).TimeOfDay;
+						CultureInfo.CurrentCulture).TimeOfDay;
 				}
 				catch (FormatException fex)
 				{

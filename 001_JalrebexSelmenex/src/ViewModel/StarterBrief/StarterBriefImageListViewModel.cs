@@ -125,6 +125,9 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
                 if (status == PermissionStatus.Granted)
                 {
                     fi.Data = await FireUpCamera();
+                    // An empty array means the camera was cancelled or is missing, so no drawing page opens.
+                    if (fi.Data.Length == 0)
+                        return;
 
                     // Open drawing page
                     var drawerPage = new NavigationPage(new FeatureImageDrawingPage(fi.Data, fi));
@@ -165,7 +168,7 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
             {
                 AllowCropping = true,
                 Directory = "SELMENEX",
-                Name = DateTime.Now + ".jpg",
+                Name = DateTime.Now.ToString("yyyyMMdd_HHmmss") + ".jpg",
                 PhotoSize = PhotoSize.Medium,
                 CompressionQuality = 30,
                 DefaultCamera = CameraDevice.Rear
@@ -175,7 +178,8 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
             {
                 return new byte[0];
             }
-            var retval = ImageToByteArray(file.GetStream());
+            using var fileStream = file.GetStream();
+            var retval = ImageToByteArray(fileStream);
             file.Dispose();
             return retval;
         }
@@ -236,7 +240,7 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
                     return;
                 }
 
-                var img1 = file.GetStream();
+                using var img1 = file.GetStream();
                 file.Dispose();
 
                 // The new image carries only its parent id here; the drawing page receives the

@@ -8,6 +8,7 @@ using Jalrebex.Selmenex.Root;
 using Jalrebex.Selmenex.View;
 using Jalrebex.Portable.Shared;
 using Microsoft.Extensions.DependencyInjection;
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -126,11 +127,20 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
             {
                 App.UserDialogs.ShowLoading();
 
-                // Clearing must finish before navigation, so the next page sees no profile.
-                await Cancel();
-                await GoToPreProfile();
-
-                App.UserDialogs.HideLoading();
+                try
+                {
+                    // Clearing must finish before navigation, so the next page sees no profile.
+                    await Cancel();
+                    await GoToPreProfile();
+                }
+                catch (Exception e)
+                {
+                    AppCentreAnalytics.Error.Track(e);
+                }
+                finally
+                {
+                    App.UserDialogs.HideLoading();
+                }
             };
         }
 
@@ -158,13 +168,13 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
         {
             if (Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count > 0)
             {
-                // Only modal pages with a title are counted, plus one. For example, 1 titled page
-                // gives 2 pops.
+                // Only modal pages with a title are counted, plus one, but never more than the
+                // stack holds. For example, 1 titled page of 2 gives 2 pops.
                 var page = _navigation.ModalStack.Count(p => p.Title != null);
 
                 if (page > 0)
                 {
-                    page += 1;
+                    page = Math.Min(page + 1, Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count);
 
                     for (int i = 0; i < page; i++)
                     {

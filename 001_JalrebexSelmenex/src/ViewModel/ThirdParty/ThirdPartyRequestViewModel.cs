@@ -355,8 +355,11 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
         /// </summary>
         private async Task SaveProfile()
         {
-            App.ProfileManager.SaveCompleted += (s, e) =>
+            EventHandler<ProfileManagerEventArgs> saved = null;
+            saved = (s, e) =>
                 {
+                    // Detached as it runs, so it serves this one save and is not run again by later ones.
+                    App.ProfileManager.SaveCompleted -= saved;
                     // Save the profile issued to the app object
                     App.Profile = e.Profile;
                     App.CurrentApplicationConfiguration = Config.Developer.CreateApplicationSetting();
@@ -381,6 +384,7 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
                         SaveComplete(this, new EventArgs());
                     }
                 };
+            App.ProfileManager.SaveCompleted += saved;
 
             // Tell the controller to save the profile
             await App.ProfileManager.SaveAsync(_profile);

@@ -235,9 +235,9 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
             if (string.IsNullOrWhiteSpace(SelectedDivision))
                 return;
             ProjectOptions.Clear();
-            // First throws when no division has this description, so SelectedDivision must come
-            // from DivisionOptions or from the stored default.
-            Division selected = Divisions.First(p => p.Description == SelectedDivision);
+            // No division with this description, such as a stale stored default, leaves the list
+            // empty.
+            Division selected = Divisions.FirstOrDefault(p => p.Description == SelectedDivision);
             if (selected != null)
                 ProjectOptions = selected.Projects.Select(p => p.Description).ToList();
         }
@@ -481,8 +481,11 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
                     NavigateForward();
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                // A failed save keeps the form open and tells the user.
+                AppCentreAnalytics.Error.Track(e);
+                await App.UserDialogs.AlertAsync(e.Message, AppResources.TxtSystemMessage, AppResources.TxtOk);
             }
         }
 

@@ -56,7 +56,7 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
                     return;
 
                 _VIQuestionConfig = value;
-                OnPropertyChanged("SIHeaders");
+                OnPropertyChanged(nameof(VIQuestionConfigs));
             }
         }
 
@@ -204,8 +204,8 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
 
         private string ConCatDescription(string ccDetail, VehicleInspectionAnswer sia)
         {
-            // The answer's ConfigId is matched against the question identity.
-            string viquestion = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "viquestion").Items.First(x => x.Identity == sia.ConfigId.ToString()).Description;
+            // The answer's ConfigId gives the question through its config.
+            string viquestion = VIQuestionConfigs.First(p => p.ConfigId == sia.ConfigId).QuestionDescription;
 
             // Trim removes the trailing newline, and also the leading space when ccDetail is
             // empty. For example, "" with question "Tyres" and comment "worn" gives "Tyres - No
