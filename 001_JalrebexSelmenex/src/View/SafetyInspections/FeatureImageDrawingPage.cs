@@ -75,6 +75,8 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
             var deleteTapped = new TapGestureRecognizer();
             deleteTapped.Tapped += async (sender, e) =>
             {
+                // Hidden so a second tap cannot start another delete while this one runs.
+                deleteButton.IsVisible = false;
                 await _siController.Delete(ViewModel.FeatureImage);
                 if (Device.RuntimePlatform == Device.Android)
                 {

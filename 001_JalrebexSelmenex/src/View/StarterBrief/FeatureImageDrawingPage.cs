@@ -75,6 +75,8 @@ namespace Jalrebex.Selmenex.View.StarterBrief
             var deleteTapped = new TapGestureRecognizer();
             deleteTapped.Tapped += async (sender, e) =>
             {
+                // Hidden so a second tap cannot start another delete while this one runs.
+                deleteButton.IsVisible = false;
                 await _sbController.Delete(ViewModel.FeatureImage);
                 if (Device.RuntimePlatform == Device.Android)
                 {
