@@ -141,7 +141,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 {
                     img.Data = await FireUpCamera();
                     // An empty array means the camera was cancelled or is missing, so no drawing page opens.
-                    if (img.Data.Length == 0)
+                    if (img.Data!.Length == 0)
                         return;
                     var modalPage = new NavigationPage(new FeatureImageDrawingPage(img.Data!, img));
                     await _navigation.PushModalAsync(modalPage);                                
