@@ -7,6 +7,6 @@ namespace Jalrebex.Portable.Shared
         /// <summary>
         /// 80 chains of 22 yards each gives 1760 yards per mile.
         /// </summary>
-        internal const int YardsToMile = 80 * 22;
+        internal const int YardsToMile = ChainsToMile * YardsToChain;
     }
 }
