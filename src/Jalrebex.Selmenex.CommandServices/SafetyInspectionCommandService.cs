@@ -79,7 +79,7 @@ namespace Jalrebex.Selmenex.CommandServices
             await _connection.GetConnection().DropTableAsync<SafetyInspection>();
         }
 
-        public async Task DropSafetyInspectionAnswer()
+        public async Task DropSafetyInspectionAnswerTable()
         {
             await _connection.GetConnection().DropTableAsync<SafetyInspectionAnswer>();
         }

@@ -52,7 +52,7 @@ namespace Jalrebex.Selmenex.Controllers
             // Drops run child tables first (images, then answers) and the parent table last; the
             // recreate steps then run in the same child-first order.
             await _safetyInspectionCommandService.DropFeatureImageTable().ConfigureAwait(false);
-            await _safetyInspectionCommandService.DropSafetyInspectionAnswer().ConfigureAwait(false);
+            await _safetyInspectionCommandService.DropSafetyInspectionAnswerTable().ConfigureAwait(false);
             await _safetyInspectionCommandService.DropSafetyInspectionTable().ConfigureAwait(false);
             await _safetyInspectionCommandService.CreateFeatureImageTable().ConfigureAwait(false);
             await _safetyInspectionCommandService.CreateSafetyInspectionAnswerTable().ConfigureAwait(false);

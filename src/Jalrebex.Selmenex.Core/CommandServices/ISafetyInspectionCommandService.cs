@@ -18,7 +18,7 @@ namespace Jalrebex.Selmenex.Core.CommandServices
         Task CreateSafetyInspectionAnswerTable();
         Task CreateFeatureImageTable();
         Task DropSafetyInspectionTable();
-        Task DropSafetyInspectionAnswer();
+        Task DropSafetyInspectionAnswerTable();
         Task DropFeatureImageTable();
     }
 }

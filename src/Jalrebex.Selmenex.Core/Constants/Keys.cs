@@ -17,7 +17,7 @@ namespace Jalrebex.Selmenex.Core.Constants
         {
             public const string AppId = "com.jalrebex.selmenex";
             public const string ClientId = "<msal-client-id>";
-            public const string TennantId = "<msal-tenant-id>";
+            public const string TenantId = "<msal-tenant-id>";
             public static readonly string[] Scopes = { "User.Read" };
 
             public static class RedirectUri

@@ -21,7 +21,7 @@ namespace Jalrebex.Selmenex.Services
         private readonly string AppId = Keys.Msal.AppId;
         private readonly string ClientID = Keys.Msal.ClientId;
         private readonly string[] Scopes = Keys.Msal.Scopes;
-        private readonly string TenantId = Keys.Msal.TennantId;
+        private readonly string TenantId = Keys.Msal.TenantId;
 
 
         public AuthService()
