@@ -11,7 +11,7 @@ namespace Jalrebex.Selmenex.ConnectionServices
     public abstract class SqliteConnection : ISqliteConnection, IConnection<SQLiteAsyncConnection>, ILoad
     {
         private readonly string _connectionString;
-        private SQLiteAsyncConnection _sqlliteConnection;
+        private SQLiteAsyncConnection _sqliteConnection;
 
         protected SqliteConnection(string name, string connectionString)
         {
@@ -32,16 +32,16 @@ namespace Jalrebex.Selmenex.ConnectionServices
         {
             // Creates the connection on first call; later calls return the same instance. No
             // locking guards concurrent first calls.
-            return _sqlliteConnection ?? (_sqlliteConnection = CreateConnection(_connectionString));
+            return _sqliteConnection ?? (_sqliteConnection = CreateConnection(_connectionString));
         }
 
         public void Load()
         {
             // Load only creates the connection early, so a later GetConnection finds it already
             // made.
-            if (_sqlliteConnection == null)
+            if (_sqliteConnection == null)
             {
-                _sqlliteConnection = CreateConnection(_connectionString);
+                _sqliteConnection = CreateConnection(_connectionString);
             }
         }
 

@@ -74,7 +74,7 @@ namespace Jalrebex.Selmenex.QueryServices
 
         #endregion Best Practice
 
-        #region Commoms
+        #region Commons
 
         /// <summary>
         /// Counts the whole table with a COUNT query rather than loading the rows, so zero rows

@@ -23,7 +23,7 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public IEnumerable<IDescribedEntity> GetAll()
         {
-            return GetConnection().Items.Convert();
+            return GetEntity().Items.Convert();
         }
 
         public IDescribedEntity ByDescription(string description)
@@ -46,10 +46,10 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public bool Any()
         {
-            return GetConnection()?.Items.Any() == true;
+            return GetEntity()?.Items.Any() == true;
         }
 
-        private EntitiesNamedDto GetConnection()
+        private EntitiesNamedDto GetEntity()
         {
             // Null when the document has no "company" entity set yet.
             return _connection.GetConnection()?.Entities.FirstOrDefault(p => p.Name == "company");

@@ -37,7 +37,7 @@ namespace Jalrebex.Selmenex.QueryServices
 
         #endregion Innovation
 
-        #region Commoms
+        #region Commons
 
         /// <summary>
         /// Counts with a single COUNT query; an empty table gives false.
