@@ -24,8 +24,7 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public IEnumerable<IDescribedEntity> GetAll()
         {
-            var entity = GetEntity(_connection);
-            return DescribedEntityHelper.Convert(entity.Items);
+            return DescribedEntityHelper.Convert(GetEntity(_connection).Items);
         }
 
         public IEnumerable<IDescribedEntity> GetRelatedToDivision(string divisionId)
@@ -41,9 +40,7 @@ namespace Jalrebex.Selmenex.QueryServices
             // division id yields an empty list, not an error.
             var identities = relationship.Items.Where(p => p.LeftIdentity == divisionId).Select(p => p.RightIdentity);
 
-            var entity = GetEntity(_connection);
-
-            return DescribedEntityHelper.Convert(entity.Items.Where(p => identities.Contains(p.Identity)));
+            return DescribedEntityHelper.Convert(GetEntity(_connection).Items.Where(p => identities.Contains(p.Identity)));
         }
 
         private static EntitiesNamedDto GetEntity(IConnection<ApplicationDocumentDto> connection)
@@ -53,10 +50,9 @@ namespace Jalrebex.Selmenex.QueryServices
                 throw new ArgumentNullException(nameof(connection));
             }
 
-            var conn = connection.GetConnection();
             // First throws if the document has no entity named "project", so a document missing it
             // fails every call here.
-            return conn.Entities.First(p => p.Name == "project");
+            return connection.GetConnection().Entities.First(p => p.Name == "project");
         }
 
         private static EntityRelationshipNameDto GetDivisionProjectRelationship(IConnection<ApplicationDocumentDto> connection)
@@ -66,9 +62,8 @@ namespace Jalrebex.Selmenex.QueryServices
                 throw new ArgumentNullException(nameof(connection));
             }
 
-            var conn = connection.GetConnection();
             // Throws if the "division->project" relationship is absent from the document.
-            return conn.Relationships.First(p => p.Name == "division->project");
+            return connection.GetConnection().Relationships.First(p => p.Name == "division->project");
         }
     }
 }

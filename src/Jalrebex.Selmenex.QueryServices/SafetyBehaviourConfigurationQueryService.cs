@@ -93,9 +93,8 @@ namespace Jalrebex.Selmenex.QueryServices
                 throw new ArgumentNullException(nameof(connection));
             }
 
-            var conn = connection.GetConnection();
             // Throws if the "safetybehaviourheader->safetybehaviouritem" relationship is absent.
-            return conn.Relationships.First(p => p.Name == "safetybehaviourheader->safetybehaviouritem");
+            return connection.GetConnection().Relationships.First(p => p.Name == "safetybehaviourheader->safetybehaviouritem");
         }
     }
 }

@@ -23,8 +23,7 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public IEnumerable<IDescribedEntity> GetAll()
         {
-            var entity = GetEntity(_connection);
-            return DescribedEntityHelper.Convert(entity.Items);
+            return DescribedEntityHelper.Convert(GetEntity(_connection).Items);
         }
 
         public IDescribedEntity GetItem(string identity)
@@ -41,9 +40,8 @@ namespace Jalrebex.Selmenex.QueryServices
                 throw new ArgumentNullException(nameof(connection));
             }
 
-            var conn = connection.GetConnection();
             // First throws if the document has no "safetybehaviourheader" entity.
-            return conn.Entities.First(p => p.Name == "safetybehaviourheader");
+            return connection.GetConnection().Entities.First(p => p.Name == "safetybehaviourheader");
         }
     }
 }

@@ -22,50 +22,41 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public async Task<List<SafetyBrief>> GetAllMySafetyBrief()
         {
-            var results = await this._connection.GetConnection().Table<SafetyBrief>().ToListAsync();
-            return results;
+            return await this._connection.GetConnection().Table<SafetyBrief>().ToListAsync();
         }
 
         public async Task<SafetyBrief> GetSafetyBriefById(int id)
         {
             // Returns null when no brief has this Id.
-            var results = await _connection.GetConnection().Table<SafetyBrief>().Where(sb => sb.Id == id)
+            return await _connection.GetConnection().Table<SafetyBrief>().Where(sb => sb.Id == id)
                 .FirstOrDefaultAsync();
-
-            return results;
         }
 
         public async Task<List<FeatureImage>> GetFeatureImagesBySafetyBriefId(int id)
         {
             // Matches on ParentId only, so any image row sharing this numeric parent id comes
             // back, whatever record type owns it.
-            var results = await _connection.GetConnection().Table<FeatureImage>().Where(fi => fi.ParentId == id)
+            return await _connection.GetConnection().Table<FeatureImage>().Where(fi => fi.ParentId == id)
                 .ToListAsync();
-
-            return results;
         }
         public async Task<FeatureImage> GetImageByFeatureImageId(int id)
         {
             // Looks up by FeatureImageId, not ParentId; null when absent.
-            var results = await _connection.GetConnection().Table<FeatureImage>()
+            return await _connection.GetConnection().Table<FeatureImage>()
                 .Where(fi => fi.FeatureImageId == id).FirstOrDefaultAsync();
-            return results;
         }
 
         public async Task<List<FeatureLsr>> GetFeatureLsrsBySafetyBriefId(int id)
         {
             // Matches on ParentId only, with the same caveat as the image query.
-            var results = await _connection.GetConnection().Table<FeatureLsr>().Where(fi => fi.ParentId == id)
+            return await _connection.GetConnection().Table<FeatureLsr>().Where(fi => fi.ParentId == id)
                 .ToListAsync();
-
-            return results;
         }
 
         public async Task<FeatureLsr> GetLsrByFeatureLsrId(int id)
         {
-            var results = await _connection.GetConnection().Table<FeatureLsr>()
+            return await _connection.GetConnection().Table<FeatureLsr>()
                 .Where(fi => fi.FeatureLsrId == id).FirstOrDefaultAsync();
-            return results;
         }
 
         /// <summary>
@@ -73,15 +64,12 @@ namespace Jalrebex.Selmenex.QueryServices
         /// </summary>
         public async Task<bool> Any()
         {
-            var count = await Count();
-
-            return count > 0;
+            return await Count() > 0;
         }
 
         public async Task<int> Count()
         {
-            var results = await _connection.GetConnection().Table<SafetyBrief>().CountAsync();
-            return results;
+            return await _connection.GetConnection().Table<SafetyBrief>().CountAsync();
         }
     }
 }

@@ -22,17 +22,14 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public async Task<List<SafetyConversation>> GetAllMySafetyConversations()
         {
-            var results = await this._connection.GetConnection().Table<SafetyConversation>().ToListAsync();
-            return results;
+            return await this._connection.GetConnection().Table<SafetyConversation>().ToListAsync();
         }
 
         public async Task<SafetyConversation> GetSafetyConversationById(int id)
         {
             // Keyed on SafetyConversationId; null when none matches.
-            var results = await _connection.GetConnection().Table<SafetyConversation>().Where(sc => sc.SafetyConversationId == id)
+            return await _connection.GetConnection().Table<SafetyConversation>().Where(sc => sc.SafetyConversationId == id)
                 .FirstOrDefaultAsync();
-
-            return results;
         }
 
         /// <summary>
@@ -40,15 +37,12 @@ namespace Jalrebex.Selmenex.QueryServices
         /// </summary>
         public async Task<bool> Any()
         {
-            var count = await Count();
-
-            return count > 0;
+            return await Count() > 0;
         }
 
         public async Task<int> Count()
         {
-            var results = await _connection.GetConnection().Table<SafetyConversation>().CountAsync();
-            return results;
+            return await _connection.GetConnection().Table<SafetyConversation>().CountAsync();
         }
     }
 }

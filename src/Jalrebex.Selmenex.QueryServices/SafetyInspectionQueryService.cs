@@ -22,35 +22,29 @@ namespace Jalrebex.Selmenex.QueryServices
 
         public async Task<List<SafetyInspection>> GetAllMySafetyInspections()
         {
-            var results = await this._connection.GetConnection().Table<SafetyInspection>().ToListAsync();
-            return results;
+            return await this._connection.GetConnection().Table<SafetyInspection>().ToListAsync();
         }
 
         public async Task<List<SafetyInspection>> GetAllMySafetyInspectionsToAdd()
         {
             // Only rows whose Status equals "a" are returned; any other or null status is
             // excluded.
-            var results = await this._connection.GetConnection().Table<SafetyInspection>().Where(si => si.Status == "a").ToListAsync();
-            return results;
+            return await this._connection.GetConnection().Table<SafetyInspection>().Where(si => si.Status == "a").ToListAsync();
         }
 
         public async Task<List<FeatureImage>> GetFeatureImagesBySafetyInspectionId(int id)
         {
             // Filters on ParentId alone, so images of other record types with the same numeric id
             // also match.
-            var results = await _connection.GetConnection().Table<FeatureImage>().Where(si => si.ParentId == id)
+            return await _connection.GetConnection().Table<FeatureImage>().Where(si => si.ParentId == id)
                 .ToListAsync();
-
-            return results;
         }
 
         public async Task<FeatureImage> GetImageByFeatureImageId(int id)
         {
             // Returns null when no image has this FeatureImageId.
-            var results = await _connection.GetConnection().Table<FeatureImage>()
+            return await _connection.GetConnection().Table<FeatureImage>()
                 .Where(fi => fi.FeatureImageId == id).FirstOrDefaultAsync();
-
-            return results;
         }
 
         public async Task<List<int>> GetInspectionHeadersForInspection(int id)
@@ -59,24 +53,19 @@ namespace Jalrebex.Selmenex.QueryServices
 
             // Gives the distinct header ids in first-seen order, so answers under headers 2, 7, 2
             // give [2, 7]; an inspection with no answers gives an empty list.
-            var results = answers.GroupBy(p=>p.HeaderId).ToList().Select(p=>p.Key).ToList();
-
-            return results;
+            return answers.GroupBy(p=>p.HeaderId).ToList().Select(p=>p.Key).ToList();
         }
 
         public async Task<List<SafetyInspectionAnswer>> GetSafetyInspectionAnswersByInspectionId(int id)
         {
-            var results = await _connection.GetConnection().Table<SafetyInspectionAnswer>().Where(p => p.SafetyInspectionId == id).ToListAsync();
-            return results;
+            return await _connection.GetConnection().Table<SafetyInspectionAnswer>().Where(p => p.SafetyInspectionId == id).ToListAsync();
         }
 
         public async Task<SafetyInspection> GetSafetyInspectionById(int id)
         {
             // Keyed on SafetyInspectionId; null when none matches.
-            var results = await _connection.GetConnection().Table<SafetyInspection>().Where(si => si.SafetyInspectionId == id)
+            return await _connection.GetConnection().Table<SafetyInspection>().Where(si => si.SafetyInspectionId == id)
                 .FirstOrDefaultAsync();
-
-            return results;
         }
 
         /// <summary>
@@ -84,15 +73,12 @@ namespace Jalrebex.Selmenex.QueryServices
         /// </summary>
         public async Task<bool> Any()
         {
-            var count = await Count();
-
-            return count > 0;
+            return await Count() > 0;
         }
 
         public async Task<int> Count()
         {
-            var results = await _connection.GetConnection().Table<SafetyInspection>().CountAsync();
-            return results;
+            return await _connection.GetConnection().Table<SafetyInspection>().CountAsync();
         }
     }
 }
