@@ -90,7 +90,7 @@ namespace Jalrebex.Selmenex.CommandServices
             return _connection.GetConnection().Table<FeatureImage>();
         }
 
-        public async Task UpdateFeatureItem(FeatureImage item)
+        public async Task UpdateFeatureImage(FeatureImage item)
         {
             await _connection.GetConnection().UpdateAsync(item);
         }

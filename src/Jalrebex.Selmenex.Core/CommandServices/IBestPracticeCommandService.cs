@@ -17,7 +17,7 @@ namespace Jalrebex.Selmenex.Core.CommandServices
         AsyncTableQuery<BestPractice> BestPractices();
         Task UpdateBestPractice(BestPractice item);
         AsyncTableQuery<FeatureImage> FeatureImages();
-        Task UpdateFeatureItem(FeatureImage item);
+        Task UpdateFeatureImage(FeatureImage item);
         AsyncTableQuery<FeatureLsr> FeatureLsrs();
         Task AddFeatureLsr(FeatureLsr item);
         Task DeleteFeatureLsr(FeatureLsr item);
