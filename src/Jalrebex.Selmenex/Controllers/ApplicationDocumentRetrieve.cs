@@ -33,8 +33,8 @@ namespace Jalrebex.Selmenex.Controllers
                 StartProcess();
                 
                 // The global instance is used, so every caller shares one IUpdateOnLoad.
-                var q = DependencyService.Get<IUpdateOnLoad>(DependencyFetchTarget.GlobalInstance);
-                Success = await q.CheckforUpdates();
+                var updateOnLoad = DependencyService.Get<IUpdateOnLoad>(DependencyFetchTarget.GlobalInstance);
+                Success = await updateOnLoad.CheckforUpdates();
             }
             catch (Exception ex)
             {

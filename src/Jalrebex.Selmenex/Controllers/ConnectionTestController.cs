@@ -47,10 +47,10 @@ namespace Jalrebex.Selmenex.Controllers
         public async Task<bool> Execute()
         {
             //circuitbreak
-            int iii = 0;
-            while (iii < Count)
+            int index = 0;
+            while (index < Count)
             {
-                var command = this[iii];
+                var command = this[index];
 
                 await command.Execute();
 
@@ -63,7 +63,7 @@ namespace Jalrebex.Selmenex.Controllers
                     break;
                 }
 
-                iii++;
+                index++;
             }
             return true;
         }

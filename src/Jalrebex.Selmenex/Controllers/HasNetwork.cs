@@ -12,11 +12,11 @@ namespace Jalrebex.Selmenex.Controllers
     /// </summary>
     public class HasNetwork : ProcessResult, ICommandAsync
     {
-        private readonly ITestHelper _authentication;
+        private readonly ITestHelper _testHelper;
 
-        public HasNetwork(ITestHelper authentication)
+        public HasNetwork(ITestHelper testHelper)
         {
-            _authentication = authentication;
+            _testHelper = testHelper;
         }
 
         public async Task<bool> Execute()
@@ -25,7 +25,7 @@ namespace Jalrebex.Selmenex.Controllers
             {
                 StartProcess();
 
-                Success = await _authentication.HasNetwork();
+                Success = await _testHelper.HasNetwork();
             }
             catch (Exception e)
             {

@@ -140,13 +140,12 @@ namespace Jalrebex.Selmenex.Controllers
 
             // UPN is the upper-cased username plus AppConfig.UpnDomain, e.g. "abc" becomes "ABC"
             // followed by that domain. The username must already be in config.
-            var profile = new Profile
+            _profile = new Profile
             {
                 UserName = username,
                 UPN = username.ToUpper() + AppConfig.UpnDomain,
                 Verified = verified
             };
-            _profile = profile;
         }
 
         public async Task UpdateUsername(string upn)

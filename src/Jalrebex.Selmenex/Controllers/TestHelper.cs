@@ -135,10 +135,10 @@ namespace Jalrebex.Selmenex.Controllers
                 // uses Environment and the stored token.
                 var serviceUriv2 = ServiceUrlHelper.GetServiceUrlV2(AppConfig.ServiceBaseV2, AppConfig.EnvironmentAnon);
 
-                var uRI = new Uri(ServiceUrls.ThirdPartyAuthorisationV2(ServiceUrls.BaseUrlV2(App.CurrentApplicationConfiguration.Protocol, AppConfig.ServerV2, serviceUriv2)));
+                var uri = new Uri(ServiceUrls.ThirdPartyAuthorisationV2(ServiceUrls.BaseUrlV2(App.CurrentApplicationConfiguration.Protocol, AppConfig.ServerV2, serviceUriv2)));
                 var data = new StringContent(xml.ToString(), Encoding.UTF8, "application/xml");
 
-                var httpResult = await _selmenexHttpClient.PostAsync(uRI.ToString(), profile, data);
+                var httpResult = await _selmenexHttpClient.PostAsync(uri.ToString(), profile, data);
 
                 if (httpResult.IsSuccessStatusCode)
                 {
@@ -193,7 +193,7 @@ namespace Jalrebex.Selmenex.Controllers
             {
                 var token = await Xamarin.Essentials.SecureStorage.GetAsync("AccessToken");
 
-                var result = await TransferUserProperies();
+                var result = await TransferUserProperties();
                 // An empty list means there is nothing to send, and that counts as success.
                 if(result.Count == 0)
                 {
@@ -204,10 +204,10 @@ namespace Jalrebex.Selmenex.Controllers
 
                 var serviceUriv2 = ServiceUrlHelper.GetServiceUrlV2(AppConfig.ServiceBaseV2, AppConfig.Environment);
 
-                var uRI = new Uri(ServiceUrls.SetUserProperties(ServiceUrls.BaseUrlV2(App.CurrentApplicationConfiguration.Protocol, AppConfig.ServerV2, serviceUriv2)));
+                var uri = new Uri(ServiceUrls.SetUserProperties(ServiceUrls.BaseUrlV2(App.CurrentApplicationConfiguration.Protocol, AppConfig.ServerV2, serviceUriv2)));
                 var data = new StringContent(xml.ToString(), Encoding.UTF8, "application/xml");
 
-                var httpResult = await _selmenexHttpClient.PostAsync(uRI.ToString(), token, data);
+                var httpResult = await _selmenexHttpClient.PostAsync(uri.ToString(), token, data);
 
                 return httpResult.IsSuccessStatusCode;
 
@@ -227,9 +227,9 @@ namespace Jalrebex.Selmenex.Controllers
                 // modified dates.
                 var now = DateTimeOffset.Now.ToString("O");
 
-                var locale = await TransferUserProperies();
+                var locale = await TransferUserProperties();
 
-                // Timezone and Language are read from the two entries TransferUserProperies always
+                // Timezone and Language are read from the two entries TransferUserProperties always
                 // returns, so each FirstOrDefault finds a match.
                 var userApprovalDto = new UserApprovalDto()
                 {
@@ -248,10 +248,10 @@ namespace Jalrebex.Selmenex.Controllers
 
                 var serviceUriv2 = ServiceUrlHelper.GetServiceUrlV2(AppConfig.ServiceBaseV2, AppConfig.EnvironmentAnon);
 
-                var uRI = new Uri(ServiceUrls.VerifyThirdPartyV2(ServiceUrls.BaseUrlV2(App.CurrentApplicationConfiguration.Protocol, AppConfig.ServerV2, serviceUriv2)));
+                var uri = new Uri(ServiceUrls.VerifyThirdPartyV2(ServiceUrls.BaseUrlV2(App.CurrentApplicationConfiguration.Protocol, AppConfig.ServerV2, serviceUriv2)));
                 var data = new StringContent(xml.ToString(), Encoding.UTF8, "application/xml");
 
-                var response = await _selmenexHttpClient.PostAsync(uRI.ToString(), profile, data);
+                var response = await _selmenexHttpClient.PostAsync(uri.ToString(), profile, data);
 
                 if (response.IsSuccessStatusCode)
                 {
@@ -286,24 +286,22 @@ namespace Jalrebex.Selmenex.Controllers
 
         private XElement SerializeXml<T>(T data)
         {
-            DataContractSerializer byteArraySerializer = new DataContractSerializer(typeof(T));
+            DataContractSerializer serializer = new DataContractSerializer(typeof(T));
 
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 XmlWriter xmlWriter = XmlWriter.Create(memoryStream);
-                byteArraySerializer.WriteObject(xmlWriter, data);
+                serializer.WriteObject(xmlWriter, data);
                 // Flush and close before rewinding so every written byte is in the stream when
                 // XElement.Load reads it.
                 xmlWriter.Flush();
                 xmlWriter.Close();
                 memoryStream.Position = 0;
-                var xELement = XElement.Load(memoryStream);
-
-                return xELement;
+                return XElement.Load(memoryStream);
             }
         }
 
-        private async Task<List<ApplicationUserPropertyDto>> TransferUserProperies()
+        private async Task<List<ApplicationUserPropertyDto>> TransferUserProperties()
         {
             List<ApplicationUserPropertyDto> list = new List<ApplicationUserPropertyDto>();
 

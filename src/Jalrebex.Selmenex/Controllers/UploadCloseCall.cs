@@ -77,8 +77,8 @@ namespace Jalrebex.Selmenex.Controllers
             };
 
 
-            var _allCloseCalls = await _closeCallController.GetAll();
-            foreach (CloseCall item in _allCloseCalls)
+            var allCloseCalls = await _closeCallController.GetAll();
+            foreach (CloseCall item in allCloseCalls)
             {
                 // Images and feature LSRs are loaded per close call, so each record adds two more
                 // store lookups before the upload.

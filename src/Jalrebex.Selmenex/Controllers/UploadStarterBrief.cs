@@ -83,14 +83,14 @@ namespace Jalrebex.Selmenex.Controllers
                 StarterBriefs = new List<StarterBriefDto>()
             };
 
-            var safetyBriefs = await _starterBriefController.GetAll();
+            var starterBriefs = await _starterBriefController.GetAll();
 
-            foreach (var safetyBrief in safetyBriefs)
+            foreach (var starterBrief in starterBriefs)
             {
-                var featureImages = await _starterBriefController.GetAllFeatureImagesPerSb(safetyBrief.Id);
-                var featureLsrs = await _starterBriefController.GetAllFeatureLsrsPerSb(safetyBrief.Id);
+                var featureImages = await _starterBriefController.GetAllFeatureImagesPerSb(starterBrief.Id);
+                var featureLsrs = await _starterBriefController.GetAllFeatureLsrsPerSb(starterBrief.Id);
 
-                dtos.StarterBriefs.Add(safetyBrief.ToDto(featureImages, featureLsrs, _profile, _dataContainer));
+                dtos.StarterBriefs.Add(starterBrief.ToDto(featureImages, featureLsrs, _profile, _dataContainer));
             }
 
             return dtos;
