@@ -34,10 +34,7 @@ namespace Jalrebex.Selmenex.Config
                 Settings = new ApplicationConfigurationSettings()
             };
 
-            ((List<ApplicationConfigurationSetting>)applicationConfiguration.Settings).Add(CreateApplicationSetting() as ApplicationConfigurationSetting);
-            // Settings is created as ApplicationConfigurationSettings and then cast to
-            // List<ApplicationConfigurationSetting>, so that type must stay a List for the cast to
-            // succeed.
+            applicationConfiguration.Settings.Add(CreateApplicationSetting() as ApplicationConfigurationSetting);
             return applicationConfiguration;
         }
 

@@ -300,10 +300,10 @@ namespace Jalrebex.Selmenex.Extensions
 
         public static Jalrebex.Selmenex.Domain.Structures.Profile ToStructure(this Jalrebex.Selmenex.Domain.Sqlite.Profile source)
         {
-            var domain = "";
+            var upn = "";
             // The UPN is the user name in upper case with a fixed suffix. It stays "" when there
             // is no user name.
-            if (source.UserName != null) domain = source.UserName.ToUpper() + AppConfig.UpnDomain;
+            if (source.UserName != null) upn = source.UserName.ToUpper() + AppConfig.UpnDomain;
             return new Jalrebex.Selmenex.Domain.Structures.Profile
             {
                 UserName = source.UserName,
@@ -320,7 +320,7 @@ namespace Jalrebex.Selmenex.Extensions
                 Token = source.Token,
                 Verified = source.Verified,
                 DocumentsConfigName = source.DocumentsConfigName,
-                UPN = domain,
+                UPN = upn,
                 Valid = source.Valid
             };
         }
@@ -518,7 +518,7 @@ namespace Jalrebex.Selmenex.Extensions
                 Accuracy = source.Accuracy.ToInt(0),
                 Latitude = source.Latitude.ToDecimal(0),
                 Longitude = source.Longitude.ToDecimal(0),
-                Images = images.ToSafetyExchangeImageDtoDto()
+                Images = images.ToSafetyExchangeImageDto()
             };
 
             return entity;
@@ -575,12 +575,12 @@ namespace Jalrebex.Selmenex.Extensions
             };
         }
 
-        public static List<SafetyExchangeImageDto> ToSafetyExchangeImageDtoDto(this List<FeatureImage> source)
+        public static List<SafetyExchangeImageDto> ToSafetyExchangeImageDto(this List<FeatureImage> source)
         {
-            return source.Select(image => image.ToSafetyExchangeImageDtoDto()).ToList();
+            return source.Select(image => image.ToSafetyExchangeImageDto()).ToList();
         }
 
-        public static SafetyExchangeImageDto ToSafetyExchangeImageDtoDto(this FeatureImage source)
+        public static SafetyExchangeImageDto ToSafetyExchangeImageDto(this FeatureImage source)
         {
             return new SafetyExchangeImageDto
             {
@@ -689,19 +689,19 @@ namespace Jalrebex.Selmenex.Extensions
                 NumberBriefed = source.NumberBriefed,
                 MessageGuid = source.UniqueId,
                 UserName = userName,
-                Images = images.ToStarerBriefImageDtoDto(),
+                Images = images.ToStarterBriefImageDto(),
                 LsrItemConfigIds = lsrs.ToDto()
             };
 
             return dto;
         }
 
-        public static List<StarterBriefImageDto> ToStarerBriefImageDtoDto(this List<FeatureImage> source)
+        public static List<StarterBriefImageDto> ToStarterBriefImageDto(this List<FeatureImage> source)
         {
-            return source.Select(image => image.ToStarerBriefImageDtoDto()).ToList();
+            return source.Select(image => image.ToStarterBriefImageDto()).ToList();
         }
 
-        public static StarterBriefImageDto ToStarerBriefImageDtoDto(this FeatureImage source)
+        public static StarterBriefImageDto ToStarterBriefImageDto(this FeatureImage source)
         {
             return new StarterBriefImageDto
             {

@@ -30,7 +30,6 @@ namespace Jalrebex.Selmenex.Root
         
         public MenuListData()
         {
-            var test = App.DataContainer.AppCulture;
             bool dutch = false;
             bool roOrAr = false;
 
@@ -84,8 +83,8 @@ namespace Jalrebex.Selmenex.Root
         /// </summary>
         private async Task<bool> IsDutchLang()
         {
-            var _configController = StartUp.ServiceProvider.GetService<IConfigController>();
-            var lcid = await _configController.GetValue(DbConstants.ConfigDb.DefaultLanguage);
+            var configController = StartUp.ServiceProvider.GetService<IConfigController>();
+            var lcid = await configController.GetValue(DbConstants.ConfigDb.DefaultLanguage);
 
             if (lcid == "nl-NL")
             {
@@ -99,8 +98,8 @@ namespace Jalrebex.Selmenex.Root
 
         private async Task<bool> IsRomanianOrArabicLang()
         {
-            var _configController = StartUp.ServiceProvider.GetService<IConfigController>();
-            var lcid = await _configController.GetValue(DbConstants.ConfigDb.DefaultLanguage);
+            var configController = StartUp.ServiceProvider.GetService<IConfigController>();
+            var lcid = await configController.GetValue(DbConstants.ConfigDb.DefaultLanguage);
 
             if (lcid == "ro-RO" || lcid == "ar-EG")
             {
@@ -114,9 +113,9 @@ namespace Jalrebex.Selmenex.Root
 
         private async Task<bool> IsDefaultCompanyUkorFrance()
         {
-            var _configController = StartUp.ServiceProvider.GetService<IConfigController>();
-            var default_company = await _configController.GetValue(DbConstants.ConfigDb.DefaultCompany);
-            if (default_company == DbConstants.Defaults.Company || default_company == DbConstants.Defaults.France) return true;
+            var configController = StartUp.ServiceProvider.GetService<IConfigController>();
+            var defaultCompany = await configController.GetValue(DbConstants.ConfigDb.DefaultCompany);
+            if (defaultCompany == DbConstants.Defaults.Company || defaultCompany == DbConstants.Defaults.France) return true;
             else return false;
         }
     }
