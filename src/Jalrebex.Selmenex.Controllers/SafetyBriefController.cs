@@ -17,10 +17,10 @@ namespace Jalrebex.Selmenex.Controllers
         private readonly ISafetyBriefCommandService _safetyBriefCommandService;
         private readonly ISafetyBriefQueryService _safetyBriefQueryService;
 
-        public SafetyBriefController(ISafetyBriefCommandService safetyBriefCommandService, ISafetyBriefQueryService SafetyBriefQueryService)
+        public SafetyBriefController(ISafetyBriefCommandService safetyBriefCommandService, ISafetyBriefQueryService safetyBriefQueryService)
         {
             _safetyBriefCommandService = safetyBriefCommandService;
-            _safetyBriefQueryService = SafetyBriefQueryService;
+            _safetyBriefQueryService = safetyBriefQueryService;
         }
 
         /// <summary>
@@ -105,15 +105,15 @@ namespace Jalrebex.Selmenex.Controllers
         {
             if (item != null)
             {
-                var fiItems = await _safetyBriefQueryService.GetFeatureImagesBySafetyBriefId(item.Id);
-                foreach (var fiItem in fiItems)
+                var images = await _safetyBriefQueryService.GetFeatureImagesBySafetyBriefId(item.Id);
+                foreach (var image in images)
                 {
-                    await Delete(fiItem);
+                    await Delete(image);
                 }
-                var lsrItems = await _safetyBriefQueryService.GetFeatureLsrsBySafetyBriefId(item.Id);
-                foreach (var lsrItem in lsrItems)
+                var lsrs = await _safetyBriefQueryService.GetFeatureLsrsBySafetyBriefId(item.Id);
+                foreach (var lsr in lsrs)
                 {
-                    await Delete(lsrItem);
+                    await Delete(lsr);
                 }
                 await _safetyBriefCommandService.DeleteSafetyBrief(item);
             }

@@ -68,15 +68,15 @@ namespace Jalrebex.Selmenex.Controllers
         {
             if (item != null)
             {
-                var fiItems = await _safetyExchangeQueryService.GetFeatureImagesBySafetyExchangeId(item.SafetyExchangeId);
-                foreach (var fiItem in fiItems)
+                var images = await _safetyExchangeQueryService.GetFeatureImagesBySafetyExchangeId(item.SafetyExchangeId);
+                foreach (var image in images)
                 {
-                    await Delete(fiItem);
+                    await Delete(image);
                 }
-                var seBHItems = await _safetyExchangeQueryService.GetSafetyExchangeBehavioursBySafetyExchangeId(item.SafetyExchangeId);
-                foreach (var seBhItem in seBHItems)
+                var behaviours = await _safetyExchangeQueryService.GetSafetyExchangeBehavioursBySafetyExchangeId(item.SafetyExchangeId);
+                foreach (var behaviour in behaviours)
                 {
-                    await Delete(seBhItem);
+                    await Delete(behaviour);
                 }
                 await _safetyExchangeCommandService.DeleteSafetyExchange(item);
             }
@@ -171,9 +171,9 @@ namespace Jalrebex.Selmenex.Controllers
                 {
                     await _safetyExchangeCommandService.UpdateSafetyExchangeBehaviour(item);
                 }
-                catch(Exception wtf)
+                catch(Exception ex)
                 {
-                    _logger.LogError(wtf, "Update Fail with exception");
+                    _logger.LogError(ex, "Update Fail with exception");
                     throw;
                 }
             }
@@ -185,9 +185,9 @@ namespace Jalrebex.Selmenex.Controllers
         public async Task DeleteAllSafetyExchangeBehaviours(int id)
         {
             var items = await _safetyExchangeQueryService.GetSafetyExchangeBehavioursBySafetyExchangeId(id);
-            foreach (var seBh in items)
+            foreach (var behaviour in items)
             {
-                await Delete(seBh);
+                await Delete(behaviour);
             }
         }
 

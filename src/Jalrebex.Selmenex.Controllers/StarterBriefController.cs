@@ -18,11 +18,11 @@ namespace Jalrebex.Selmenex.Controllers
         private readonly IStarterBriefCommandService _starterBriefCommandService;
         private readonly IStarterBriefQueryService _starterBriefQueryService;
 
-        public StarterBriefController(IStarterBriefCommandService StarterBriefCommandService,
-            IStarterBriefQueryService StarterBriefQueryService)
+        public StarterBriefController(IStarterBriefCommandService starterBriefCommandService,
+            IStarterBriefQueryService starterBriefQueryService)
         {
-            _starterBriefCommandService = StarterBriefCommandService;
-            _starterBriefQueryService = StarterBriefQueryService;
+            _starterBriefCommandService = starterBriefCommandService;
+            _starterBriefQueryService = starterBriefQueryService;
         }
 
         public async Task<List<StarterBrief>> GetAll()
@@ -169,8 +169,8 @@ namespace Jalrebex.Selmenex.Controllers
         {
             if (id > 0)
             {
-                var fLsrs = await _starterBriefQueryService.GetFeatureLsrsByStarterBriefId(id).ConfigureAwait(false);
-                foreach (var lsr in fLsrs)
+                var featureLsrs = await _starterBriefQueryService.GetFeatureLsrsByStarterBriefId(id).ConfigureAwait(false);
+                foreach (var lsr in featureLsrs)
                 {
                     await Delete(lsr).ConfigureAwait(false);
                 }

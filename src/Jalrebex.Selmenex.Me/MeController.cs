@@ -26,10 +26,10 @@ namespace Jalrebex.Selmenex.Me
                 _dataSyncItems = _serviceProvider.GetServices<IDataSync>().ToList();
             }
 
-            foreach (var h in _dataSyncItems)
+            foreach (var dataSync in _dataSyncItems)
             {
                 // Returns at the first feature with changes; the rest are not queried.
-                if (await h.HasOutstandingChangesAsync())
+                if (await dataSync.HasOutstandingChangesAsync())
                 {
                     return true;
                 }
