@@ -49,11 +49,7 @@ namespace Jalrebex.Selmenex.Controllers
 
             // Deferred: each header's configuration is queried when the sequence is enumerated, so
             // enumerating twice runs the queries twice.
-            var returnValue = headers.Select(p => Build(_safetyBehaviourConfigurationQueryService, p));
-
-
-
-            return returnValue;
+            return headers.Select(p => Build(_safetyBehaviourConfigurationQueryService, p));
         }
 
         /// <summary>
@@ -67,14 +63,13 @@ namespace Jalrebex.Selmenex.Controllers
             // without querying again.
             var configItems = GetLeftItems(queryService, p).ToList();
             var configItemsCount = configItems.Count;
-            var returnValue = new SafetyBehaviourHeader
+            return new SafetyBehaviourHeader
             {
                 Id = p.Identity.ToInt(),
                 Description = p.Description,
                 Items = configItemsCount > 1 ? configItems.Select(x => CreateSafetyBehaviourItem(x, x.Right)).ToList() : new List<SafetyBehaviourItem>(),
                 ConfigId = configItemsCount == 1 ? configItems.First().Identity.ToInt() : 0
             };
-            return returnValue;
         }
 
         private static IEnumerable<IDescribedEntityRelationship> GetLeftItems(ISafetyBehaviourConfigurationQueryService queryService, IDescribedEntity p)
@@ -88,13 +83,12 @@ namespace Jalrebex.Selmenex.Controllers
         /// </summary>
         private static SafetyBehaviourItem CreateSafetyBehaviourItem(IDescribedEntityRelationship source, IDescribedEntity p)
         {
-            var returnType = new SafetyBehaviourItem
+            return new SafetyBehaviourItem
             {
                 Id = p.Identity.ToInt(-1),
                 ConfigId = source.Identity.ToInt(-1),
                 Description = p.Description
             };
-            return returnType;
         }
 
         /// <summary>
@@ -102,13 +96,12 @@ namespace Jalrebex.Selmenex.Controllers
         /// </summary>
         private static LsrItem CreateLsrItem(IDescribedEntity p)
         {
-            var returnType = new LsrItem
+            return new LsrItem
             {
                 Id = p.Identity.ToInt(-1),
                 ConfigId = p.Identity.ToInt(-1),
                 Description = p.Description
             };
-            return returnType;
         }
 
         /// <summary>
@@ -116,12 +109,11 @@ namespace Jalrebex.Selmenex.Controllers
         /// </summary>
         private static BehaviourType CreateBehaviourType(IDescribedEntity p)
         {
-            var returnType = new BehaviourType
+            return new BehaviourType
             {
                 Id = p.Identity.ToInt(-1),
                 Description = p.Description
             };
-            return returnType;
         }
     }
 

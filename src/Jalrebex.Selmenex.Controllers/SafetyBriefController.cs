@@ -41,8 +41,7 @@ namespace Jalrebex.Selmenex.Controllers
         public async Task<SafetyBrief> GetById(int id)
         {
             // A missing brief gives a new blank instance, never null.
-            var item = await _safetyBriefQueryService.GetSafetyBriefById(id) ?? new SafetyBrief();
-            return item;
+            return await _safetyBriefQueryService.GetSafetyBriefById(id) ?? new SafetyBrief();
         }
 
         /// <summary>

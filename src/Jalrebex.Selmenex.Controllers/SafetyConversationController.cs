@@ -61,8 +61,7 @@ namespace Jalrebex.Selmenex.Controllers
         public async Task<SafetyConversation> GetById(int id)
         {
             // A missing conversation gives a new blank instance, never null.
-            var item = await _safetyConversationQueryService.GetSafetyConversationById(id) ?? new SafetyConversation();
-            return item;
+            return await _safetyConversationQueryService.GetSafetyConversationById(id) ?? new SafetyConversation();
         }
         public async Task Update(SafetyConversation item)
         {

@@ -120,8 +120,7 @@ namespace Jalrebex.Selmenex.Controllers
 
         public async Task<SafetyExchange> GetById(int id)
         {
-            var item = await _safetyExchangeQueryService.GetSafetyExchangeById(id) ?? new SafetyExchange();
-            return item;
+            return await _safetyExchangeQueryService.GetSafetyExchangeById(id) ?? new SafetyExchange();
         }
 
         /// <summary>
@@ -129,8 +128,7 @@ namespace Jalrebex.Selmenex.Controllers
         /// </summary>
         public async Task<List<int>> GetHeadersById(int id)
         {
-            var item = await _safetyExchangeQueryService.GetBehaviourHeadersForSafetyExchange(id) ?? new List<int>();
-            return item;
+            return await _safetyExchangeQueryService.GetBehaviourHeadersForSafetyExchange(id) ?? new List<int>();
         }
 
         public async Task<List<SafetyExchangeBehaviour>> GetSafetyExchangeBehavioursById(int id)

@@ -134,7 +134,7 @@ namespace Jalrebex.Selmenex.Core
         /// </summary>
         public async Task<UserApprovalDto> VerifyThirdParty()
         {
-            var userApprovalDto = new UserApprovalDto
+            return new UserApprovalDto
             {
                 FirstName = _profile.FirstName,
                 LastName = _profile.LastName,
@@ -142,8 +142,6 @@ namespace Jalrebex.Selmenex.Core
                 Company = _profile.Company,
                 Email = _profile.EmailAddress
             };
-
-            return userApprovalDto;
         }
 
         /// <summary>
