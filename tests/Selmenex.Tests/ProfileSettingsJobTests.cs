@@ -65,7 +65,7 @@ namespace Selmenex.Tests
                 Assert.Contains("\"DefaultLanguage\":\"fr-FR\"", await http.GetStringAsync("/admin/userproperties"));
 
                 var second = app.Run("wait 2000", "answer OK", "tap Settings", "tap Profile");
-                Assert.DoesNotContain("CarouselView1", second);
+                Assert.DoesNotContain("IntroCarouselView", second);
                 Assert.Contains("User name [entry] \"carol\"", second);
                 Assert.Contains("Language [picker] \"fr-FR\"", second);
             });

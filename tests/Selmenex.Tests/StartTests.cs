@@ -33,7 +33,7 @@ namespace Selmenex.Tests
             try
             {
                 var first = app.Run("tap Continue", "tap 2", "back", "tap 1", "type User name alice", "tap Save", "answer OK", "wait 2000", "tap Close");
-                Assert.StartsWith("=== SELMENEX (CarouselView1)", first.Substring(first.IndexOf("===")));
+                Assert.StartsWith("=== SELMENEX (IntroCarouselView)", first.Substring(first.IndexOf("===")));
                 Assert.Contains("=== SELMENEX (PreProfileCheck)", first);
                 Assert.Contains("=== Third party (ThirdPartyRequest)", Between(first, "tap 2", "back"));
                 Assert.Contains("=== Profile (Profile)", Between(first, "tap 1", "type"));
@@ -44,7 +44,7 @@ namespace Selmenex.Tests
                 Assert.Contains("{\"DefaultLocale\":\"" + TimeZoneInfo.Local.Id + "\",\"DefaultLanguage\":\"en-GB\"}", properties);
 
                 var second = app.Run("answer OK", "menu Close calls");
-                Assert.DoesNotContain("CarouselView1", second);
+                Assert.DoesNotContain("IntroCarouselView", second);
                 Assert.DoesNotContain("PreProfileCheck", second);
                 Assert.Contains("=== Dashboard (DashboardView)", second);
                 Assert.Contains("=== Close calls (CloseCallsListView)", second);
@@ -137,7 +137,7 @@ namespace Selmenex.Tests
 
                 app.Settings.Remove("SELMENEX_OFFLINE");
                 var online = app.Run("answer OK", "tap 1", "tap Save", "wait 3000", "tap Close");
-                Assert.DoesNotContain("CarouselView1", online);
+                Assert.DoesNotContain("IntroCarouselView", online);
                 Assert.Contains("User name [entry] \"alice\"", Between(online, "tap 1", "tap Save"));
                 Assert.All(Steps, s => Assert.Contains(s + " | (tick.png)", online));
                 Assert.Contains("=== Dashboard (DashboardView)", After(online, "tap Close"));

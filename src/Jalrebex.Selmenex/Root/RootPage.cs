@@ -46,7 +46,7 @@ namespace Jalrebex.Selmenex.Root
             // profile is stored.
             if (!App.Profile.Valid)
             {
-                Navigation.PushModalAsync(new NavigationPage(new CarouselView1()));
+                Navigation.PushModalAsync(new NavigationPage(new IntroCarouselView()));
             }
             else if (!string.IsNullOrWhiteSpace(App.Profile.EmailAddress))
             {

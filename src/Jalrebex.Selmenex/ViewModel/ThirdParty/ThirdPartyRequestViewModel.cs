@@ -345,7 +345,7 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
             // The chosen language is persisted before navigation, and the user is then told that
             // the language has been reset.
             await _configController.SetValue(DbConstants.ConfigDb.DefaultLanguage, SelectedLanguage); 
-            await Application.Current.MainPage.Navigation.PushModalAsync(new NavigationPage(new ThirdPartyReqestControl()));
+            await Application.Current.MainPage.Navigation.PushModalAsync(new NavigationPage(new ThirdPartyRequestControl()));
             await App.UserDialogs.AlertAsync(AppResources.TxtLanguageReset, AppResources.TxtSystemMessage, AppResources.TxtOk);
         }
 

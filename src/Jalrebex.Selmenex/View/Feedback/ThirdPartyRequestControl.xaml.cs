@@ -5,12 +5,12 @@ using Xamarin.Forms.Xaml;
 namespace Jalrebex.Selmenex.View.Feedback
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class ThirdPartyReqestControl : ContentPage
+    public partial class ThirdPartyRequestControl : ContentPage
     {
         ThirdPartyRequestControlViewModel _viewModel => BindingContext as ThirdPartyRequestControlViewModel;
         bool _started;
 
-        public ThirdPartyReqestControl()
+        public ThirdPartyRequestControl()
         {
             InitializeComponent();
 

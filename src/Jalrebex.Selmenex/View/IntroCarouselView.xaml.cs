@@ -9,9 +9,9 @@ namespace Jalrebex.Selmenex.View
     /// First-run introduction: one slide per feature, then the pre-profile check.
     /// </summary>
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class CarouselView1 : ContentPage
+    public partial class IntroCarouselView : ContentPage
     {
-        public CarouselView1()
+        public IntroCarouselView()
         {
             InitializeComponent();
 
