@@ -137,9 +137,9 @@ namespace Jalrebex.Selmenex.Pages.Home
             }
 
             // Version shown as "version(build)", for example "1.4(27)".
-            var hold = AppInfo.VersionString + "(" + AppInfo.BuildString + ")";
-            App.AppVersion = hold;
-            LblAppVersion.Text = AppResources.TxtAppVersion + ": " + hold;
+            var appVersion = AppInfo.VersionString + "(" + AppInfo.BuildString + ")";
+            App.AppVersion = appVersion;
+            LblAppVersion.Text = AppResources.TxtAppVersion + ": " + appVersion;
             App.UserDialogs.HideLoading();
         }
          

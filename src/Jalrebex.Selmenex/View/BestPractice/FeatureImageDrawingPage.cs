@@ -36,8 +36,7 @@ namespace Jalrebex.Selmenex.View.BestPractice
             // Resolved from the app container. GetService returns null if nothing is registered.
             _bpController = StartUp.ServiceProvider.GetService<IBestPracticeController>();
 
-            FeatureImageViewModel viewModel = new FeatureImageViewModel(image, featureImage);
-            BindingContext = viewModel;
+            BindingContext = new FeatureImageViewModel(image, featureImage);
             // Save stores these bytes exactly as passed in.
             passedByteArray = image;
             SetupUserInterface();

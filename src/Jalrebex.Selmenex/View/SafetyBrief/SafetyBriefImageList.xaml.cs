@@ -41,8 +41,8 @@ namespace Jalrebex.Selmenex.View.SafetyBrief
         private void OnItemSelected(object sender, ItemTappedEventArgs e)
         {
             // Throws InvalidCastException if the tapped item is not a FeatureImage.
-            var fooditem = (Domain.Sqlite.FeatureImage)e.Item;
-            _viewModel.EditFeatureImage(fooditem);
+            var selectedImage = (Domain.Sqlite.FeatureImage)e.Item;
+            _viewModel.EditFeatureImage(selectedImage);
         }
     }
 }

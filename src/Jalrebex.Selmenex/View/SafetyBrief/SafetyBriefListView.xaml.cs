@@ -32,8 +32,8 @@ namespace Jalrebex.Selmenex.View.SafetyBrief
         }
         private void OnItemSelected(object sender, ItemTappedEventArgs itemTappedEventArgs)
         {
-            var fooditem = (Domain.Sqlite.SafetyBrief)itemTappedEventArgs.Item;
-            _viewModel.EditMySafetyBrief(fooditem);
+            var selectedSafetyBrief = (Domain.Sqlite.SafetyBrief)itemTappedEventArgs.Item;
+            _viewModel.EditMySafetyBrief(selectedSafetyBrief);
         }
         protected override async void OnAppearing()
         {

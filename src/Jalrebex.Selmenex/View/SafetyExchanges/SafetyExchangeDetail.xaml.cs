@@ -85,7 +85,7 @@ namespace Jalrebex.Selmenex.View.SafetyExchanges
                 "closecall" => CreateCloseCallPage(e),
                 "bestpractice" => CreateBestPracticePage(e),
                 _ => throw new NotSupportedException(e.FunctionalArea)
-            }; ;
+            };
             await Navigation.PushAsync(newPage);
         }
         //Pop up to select behaviours

@@ -131,7 +131,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                 };
 
                 var lblQuestion = AddQuestionDescription(itemConfig.QuestionDescription);
-                var q = AddAnswerOptionsForViewModel2(ans, itemConfig);
+                var q = AddAnswerOptionsForViewModel(ans, itemConfig);
 
                 StackLayout spA = GetStackPanelVertical("", Color.Transparent);
                 Label lblA = new Label
@@ -156,7 +156,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                 spAns.Children.Add(q);
                 spQuestions.Children.Add(spAns);
 
-                AddAnswerCommnetWithViewModel(ans, itemConfig.ConfigId);
+                AddAnswerCommentWithViewModel(ans, itemConfig.ConfigId);
 
                 lastHeaderId = itemConfig.HeaderId;
             }
@@ -185,7 +185,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                 };
 
                 var lblquestion = AddQuestionDescription(itemConfig.QuestionDescription);
-                var ic = AddAnswerOptions2(itemConfig.ConfigId);
+                var ic = AddAnswerOptions(itemConfig.ConfigId);
 
                 StackLayout spA = GetStackPanelVertical("", Color.White);
                 Label lblA = new Label
@@ -208,7 +208,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                 spAns.Children.Add(ic);
                 spQuestions.Children.Add(spAns);
 
-                AddAnswerCommnet(itemConfig.ConfigId);
+                AddAnswerComment(itemConfig.ConfigId);
                 lastHeaderId = itemConfig.HeaderId;
             }
         }
@@ -228,24 +228,24 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
             return GetQuestionTextBlock(questionDescription);
         }
 
-        private static Picker AddAnswerOptionsForViewModel2(SafetyInspectionAnswer ans, SIQuestionConfig itemConfig)
+        private static Picker AddAnswerOptionsForViewModel(SafetyInspectionAnswer ans, SIQuestionConfig itemConfig)
         {
             return GetQuestionToggleButtonsWithViewModel(ans, itemConfig);
         }
 
-        private static Picker AddAnswerOptions2(int configId)
+        private static Picker AddAnswerOptions(int configId)
         {
             return GetQuestionToggleButtons(configId);
         }
 
-        private void AddAnswerCommnetWithViewModel(SafetyInspectionAnswer ans, int configId)
+        private void AddAnswerCommentWithViewModel(SafetyInspectionAnswer ans, int configId)
         {
             Entry txt = GetCommentTextBlock(configId);
             txt.Text = ans.Comments;
             spQuestions.Children.Add(txt);
         }
 
-        private void AddAnswerCommnet(int configId)
+        private void AddAnswerComment(int configId)
         {
             Entry txt = GetCommentTextBlock(configId);
             spQuestions.Children.Add(txt);
@@ -383,16 +383,14 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
         private static Picker GetQuestionToggleButtonsWithViewModel(SafetyInspectionAnswer ans, SIQuestionConfig itemConfig)
         {
             GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var picker = AddPickerWithViewModel(ans, itemConfig);
-            return picker;
+            return AddPickerWithViewModel(ans, itemConfig);
         
         }
 
         public static Picker GetQuestionToggleButtons(int id)
         {
             GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var picker = AddPicker(id);
-            return picker;
+            return AddPicker(id);
         }
 
         public static Label GetQuestionTextBlock(string description)
@@ -482,8 +480,6 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                                 // delimiter. "Group=12" becomes "Group=12?", which gives "12".
                                 var cfg = int.Parse(GetSubstringFromName(styleId + "?", "Group="));
 
-                                var headId = headerId;
-
                                 int questionAnswer = -1;
                                 switch (pk.SelectedIndex)
                                 {
@@ -508,7 +504,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
                                 answer.ConfigId = cfg;
                                 answer.AnswerInt = questionAnswer;
                                 answer.Comment = comment;
-                                answer.HeaderId = headId;
+                                answer.HeaderId = headerId;
 
                                 answerList.Add(answer);
                             }
@@ -573,8 +569,7 @@ namespace Jalrebex.Selmenex.View.SafetyInspections
             var start = s.IndexOf(startString) + startString.Length;
             var end = s.IndexOf("?", start);
 
-            var res = s.Substring(start, end - start);
-            return res;
+            return s.Substring(start, end - start);
         }
         
     }

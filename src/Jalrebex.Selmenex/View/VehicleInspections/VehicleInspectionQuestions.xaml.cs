@@ -120,7 +120,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                     VerticalTextAlignment = TextAlignment.Center
                 };
                 var qDescription = AddQuestionDescription(itemConfig.QuestionDescription);
-                var ansButtons = AddAnswerOptionsForViewModel2SwitchControl(ans, itemConfig);
+                var ansButtons = AddAnswerOptionsForViewModelSwitchControl(ans, itemConfig);
 
                 var aPanelVertical = GetStackPanelVertical("", Color.Transparent);
                 var aNumber = new Label()
@@ -147,7 +147,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                 answerHorizontalPanel.Children.Add(ansButtons);
                 spQuestions.Children.Add(answerHorizontalPanel);
 
-                AddAnswerCommnetWithViewModel(ans, itemConfig.ConfigId);
+                AddAnswerCommentWithViewModel(ans, itemConfig.ConfigId);
                 // The returned line is never added to spQuestions, so no divider appears.
                 GetBoxViewLine();
 
@@ -177,7 +177,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                     VerticalTextAlignment = TextAlignment.Center
                 };
                 var qDescription = AddQuestionDescription(itemConfig.QuestionDescription);
-                var ansButtons = AddAnswerOptions2SwitchControl(itemConfig.ConfigId);
+                var ansButtons = AddAnswerOptionsSwitchControl(itemConfig.ConfigId);
 
 
                 var aPanelVertical = GetStackPanelVertical("", Color.White);
@@ -205,7 +205,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                 answerHorizontalPanel.Children.Add(ansButtons);
                 spQuestions.Children.Add(answerHorizontalPanel);
 
-                AddAnswerCommnet(itemConfig.ConfigId);
+                AddAnswerComment(itemConfig.ConfigId);
 
                 GetBoxViewLine();
 
@@ -225,45 +225,38 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
 
         private static Label AddQuestionDescription(string questionDescription)
         {
-            Label qDescription = GetQuestionTextBlock(questionDescription);
-            return qDescription;
+            return GetQuestionTextBlock(questionDescription);
         }
 
-        private static Picker AddAnswerOptionsForViewModel2(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
+        private static Picker AddAnswerOptionsForViewModel(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
         {
-            var qAnswers = GetQuestionToggleButtonsWithViewModel(ans, itemConfig);
-            return qAnswers;
+            return GetQuestionToggleButtonsWithViewModel(ans, itemConfig);
         }
-        private static Switch AddAnswerOptionsForViewModel2Switch(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
+        private static Switch AddAnswerOptionsForViewModelSwitch(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
         {
-            var qAnswers = GetQuestionSwitchWithViewModel(ans, itemConfig);
-            return qAnswers;
+            return GetQuestionSwitchWithViewModel(ans, itemConfig);
         }
-        private static SwitchLabelControl AddAnswerOptionsForViewModel2SwitchControl(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
+        private static SwitchLabelControl AddAnswerOptionsForViewModelSwitchControl(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
         {
-            var qAnswers = GetQuestionSwitchWithViewModelControl(ans, itemConfig);
-            return qAnswers;
+            return GetQuestionSwitchWithViewModelControl(ans, itemConfig);
         }
 
-        private static Picker AddAnswerOptions2(int configId)
+        private static Picker AddAnswerOptions(int configId)
         {
-            var qAnswers = GetQuestionToggleButtons(configId);
-            return qAnswers;
+            return GetQuestionToggleButtons(configId);
         }
 
-        private static Switch AddAnswerOptions2Switch(int configId)
+        private static Switch AddAnswerOptionsSwitch(int configId)
         {
-            var qAnswers = GetQuestionToggleButtonsSwitch(configId);
-            return qAnswers;
+            return GetQuestionToggleButtonsSwitch(configId);
         }
 
-        private static SwitchLabelControl AddAnswerOptions2SwitchControl(int configId)
+        private static SwitchLabelControl AddAnswerOptionsSwitchControl(int configId)
         {
-            var qAnswers = GetQuestionToggleButtonsSwitchControl(configId);
-            return qAnswers;
+            return GetQuestionToggleButtonsSwitchControl(configId);
         }
 
-        private void AddAnswerCommnetWithViewModel(VehicleInspectionAnswer ans, int configId)
+        private void AddAnswerCommentWithViewModel(VehicleInspectionAnswer ans, int configId)
         {
 
             var answerComment = GetCommentTextBlock(configId);
@@ -271,7 +264,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
             spQuestions.Children.Add(answerComment);
         }
 
-        private void AddAnswerCommnet(int configId)
+        private void AddAnswerComment(int configId)
         {
 
             var answerComment = GetCommentTextBlock(configId);
@@ -455,9 +448,8 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
 
 
 
-            var stackPanel = GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var answer = AddPickerWithViewModel(ans, itemConfig);
-            return answer;
+            GetStackPanelVertical("answer", Color.WhiteSmoke);
+            return AddPickerWithViewModel(ans, itemConfig);
         }
 
         private static Switch GetQuestionSwitchWithViewModel(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
@@ -465,9 +457,8 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
 
 
 
-            var stackPanel = GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var answer = AddSwitchWithViewModel(ans, itemConfig);
-            return answer;
+            GetStackPanelVertical("answer", Color.WhiteSmoke);
+            return AddSwitchWithViewModel(ans, itemConfig);
         }
 
         private static SwitchLabelControl GetQuestionSwitchWithViewModelControl(VehicleInspectionAnswer ans, VIQuestionConfig itemConfig)
@@ -475,32 +466,28 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
 
 
 
-            var stackPanel = GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var answer = AddSwitchWithViewModelControl(ans, itemConfig);
-            return answer;
+            GetStackPanelVertical("answer", Color.WhiteSmoke);
+            return AddSwitchWithViewModelControl(ans, itemConfig);
         }
         public static Picker GetQuestionToggleButtons(int id)
         {
 
-            var stackPanel = GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var answer = AddPicker(id);
-            return answer;
+            GetStackPanelVertical("answer", Color.WhiteSmoke);
+            return AddPicker(id);
         }
 
 
         public static Switch GetQuestionToggleButtonsSwitch(int id)
         {
-            var stackPanel = GetStackPanelVertical("answer", Color.WhiteSmoke);
-            var answer = AddSwitch(id);
-            return answer;
+            GetStackPanelVertical("answer", Color.WhiteSmoke);
+            return AddSwitch(id);
         }
 
 
         public static SwitchLabelControl GetQuestionToggleButtonsSwitchControl(int id)
         {
-            var stackPanel = GetStackPanelVertical("answer",  Color.WhiteSmoke);
-            var answer = AddSwitchControl(id);
-            return answer;
+            GetStackPanelVertical("answer",  Color.WhiteSmoke);
+            return AddSwitchControl(id);
         }
 
         public static Label GetQuestionTextBlock(string description)
@@ -657,7 +644,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                     }
                     else
                     {
-                        var var = new VehicleInspectionAnswer
+                        var newAnswer = new VehicleInspectionAnswer
                         {
                             VehicleInspectionId = _id,
                             ConfigId = answer.ConfigId,
@@ -665,7 +652,7 @@ namespace Jalrebex.Selmenex.View.VehicleInspections
                             Comments = answer.Comment,
                             UniqueId = Guid.NewGuid().ToString()
                         };
-                        _viewModel.VehicleInspectionAnswers.Add(var);
+                        _viewModel.VehicleInspectionAnswers.Add(newAnswer);
                     }
 
                 }
