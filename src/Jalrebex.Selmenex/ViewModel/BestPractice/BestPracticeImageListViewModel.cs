@@ -109,8 +109,6 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
 
                 if (cameraStatus == PermissionStatus.Granted)
                 {
-                    // An empty array, from no camera or a cancelled capture, still opens the
-                    // drawing page.
                     img.Data = await FireUpCamera();
                     // An empty array means the camera was cancelled or is missing, so no drawing page opens.
                     if (img.Data.Length == 0)

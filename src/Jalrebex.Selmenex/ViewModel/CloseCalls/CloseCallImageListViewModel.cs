@@ -151,8 +151,6 @@ public class CloseCallImageListViewModel : BaseViewModel
 
             if (cameraStatus == PermissionStatus.Granted)
             {
-                // FireUpCamera returns an empty array when there is no camera or the user cancels,
-                // and the drawing page still opens in that case.
                 hi.Data = await FireUpCamera();
                 // An empty array means the camera was cancelled or is missing, so no drawing page opens.
                 if (hi.Data.Length == 0)

@@ -143,8 +143,7 @@ namespace Jalrebex.Selmenex.ViewModel.Feedback
             }
             
 
-            // The loading dialog stays up until every check has completed, and is not hidden if
-            // Execute throws.
+            // The loading dialog stays up until every check has completed.
             App.UserDialogs.HideLoading();
         }
     }

@@ -126,8 +126,6 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 
                 if (status == PermissionStatus.Granted)
                 {
-                    // An empty array comes back when no camera exists or the user cancels, and the
-                    // drawing page still opens with it.
                     img.Data = await FireUpCamera();
                     // An empty array means the camera was cancelled or is missing, so no drawing page opens.
                     if (img.Data.Length == 0)

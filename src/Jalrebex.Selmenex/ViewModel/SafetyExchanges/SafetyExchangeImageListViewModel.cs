@@ -117,8 +117,6 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
                     status = await Permissions.RequestAsync<Permissions.Camera>();
                 if (status == PermissionStatus.Granted)
                 {
-                    // FireUpCamera returns an empty array when there is no camera or the capture
-                    // is cancelled, and the drawing page still opens with those bytes.
                     img.Data = await FireUpCamera();
                     // An empty array means the camera was cancelled or is missing, so no drawing page opens.
                     if (img.Data.Length == 0)

@@ -164,8 +164,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
             if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
             {
                 await App.UserDialogs.AlertAsync("No Camera", ":( No camera avaialble.", "OK");
-                // An empty array stands for no photo. The caller still opens the drawing page with
-                // it, because it does not check the length.
+                // An empty array stands for no photo.
                 return new byte[0];
             }
             var storeCameraMediaOptions = new StoreCameraMediaOptions
