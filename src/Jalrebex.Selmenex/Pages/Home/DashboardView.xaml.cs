@@ -202,7 +202,7 @@ namespace Jalrebex.Selmenex.Pages.Home
                 case 1:
                     // Case 1 also navigates the home view before returning the page.
                     App.homeView.NavigateTo(new MenuItem());
-                    var viewModel = new LifeSavingulesListViewModel();
+                    var viewModel = new LifeSavingRulesListViewModel();
                     return new NavigationPage(new LifeSavingRulesListView());
                 case 2:
                     return new NavigationPage(new DustAssessmentListView());

@@ -19,7 +19,7 @@ namespace Jalrebex.Selmenex.View.LifeSavingRules
         /// <summary>
         /// Null if BindingContext holds another type, which would make OnAppearing throw.
         /// </summary>
-        LifeSavingulesListViewModel _viewModel => BindingContext as LifeSavingulesListViewModel;
+        LifeSavingRulesListViewModel _viewModel => BindingContext as LifeSavingRulesListViewModel;
 
         public LifeSavingRulesListView()
         {
@@ -27,7 +27,7 @@ namespace Jalrebex.Selmenex.View.LifeSavingRules
 
             FlowDirection = Device.FlowDirection;
 
-            BindingContext = new LifeSavingulesListViewModel();
+            BindingContext = new LifeSavingRulesListViewModel();
         }
 
         public void OnItemSelected(object sender, ItemTappedEventArgs e)

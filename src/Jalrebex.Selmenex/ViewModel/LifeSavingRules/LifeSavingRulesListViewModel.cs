@@ -7,11 +7,11 @@ using Microsoft.Extensions.DependencyInjection;
 
 namespace Jalrebex.Selmenex.ViewModel.LifeSavingRules
 {
-    public class LifeSavingulesListViewModel : BaseViewModel
+    public class LifeSavingRulesListViewModel : BaseViewModel
     {
         private List<KeyValuePair<string, List<SafetyPromiseDto>>> _lifeSavingRules = new List<KeyValuePair<string, List<SafetyPromiseDto>>>();
 
-        public LifeSavingulesListViewModel()
+        public LifeSavingRulesListViewModel()
         {
             Title = AppResources.TxtLifeSavingRules;
         }
