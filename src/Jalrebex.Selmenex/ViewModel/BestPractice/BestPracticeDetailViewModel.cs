@@ -360,7 +360,7 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                     // the "t" format in Save writes. For en-US that is "h:mm tt", as in "2:05 PM".
                     // A culture change between saving and loading can make this parse fail.
                     EventDate = DateTime.Parse(BestPractice.EventDate, CultureInfo.CurrentCulture);
-                    EventTime = DateTime.ParseExact(BestPractice.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(),
+                    EventTime = DateTime.ParseExact(BestPractice.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern,
                         CultureInfo.CurrentCulture).TimeOfDay;
                 }
                 catch (FormatException ex)

@@ -470,7 +470,7 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
                 // If either string does not parse, both date and time fall back to the current
                 // moment, so the form always shows a usable value.
                 CloseCallDate = DateTime.Parse(CloseCall.EventDate, CultureInfo.CurrentCulture);
-                CloseCallTime = DateTime.ParseExact(CloseCall.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(), CultureInfo.CurrentCulture).TimeOfDay;
+                CloseCallTime = DateTime.ParseExact(CloseCall.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern, CultureInfo.CurrentCulture).TimeOfDay;
             }
             catch (FormatException exception)
             {

@@ -273,7 +273,7 @@ namespace Jalrebex.Selmenex.ViewModel.Innovations
             string timeZone = TimeZoneInfo.Local.StandardName;
             // On the phone platforms the time zone name comes from the platform service instead of
             // TimeZoneInfo.StandardName.
-            if (Xamarin.Forms.Device.RuntimePlatform == "iOS" || Xamarin.Forms.Device.RuntimePlatform == "Android")
+            if (Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.iOS || Xamarin.Forms.Device.RuntimePlatform == Xamarin.Forms.Device.Android)
                 {
                 timeZone = Xamarin.Forms.DependencyService.Get<DependancyInterfaces.ILocalizeTimezone>().GetTimeZone();
                 }
@@ -304,7 +304,7 @@ namespace Jalrebex.Selmenex.ViewModel.Innovations
                 // EventDate was written in round-trip "O" form, which DateTime.Parse accepts. The
                 // offset is converted to local time.
                 InnovationDate = DateTime.Parse(Innovation.EventDate, CultureInfo.CurrentCulture);
-                InnovationTime = DateTime.ParseExact(Innovation.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(), CultureInfo.CurrentCulture).TimeOfDay;
+                InnovationTime = DateTime.ParseExact(Innovation.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern, CultureInfo.CurrentCulture).TimeOfDay;
                 }
             catch (FormatException fe)
                 {

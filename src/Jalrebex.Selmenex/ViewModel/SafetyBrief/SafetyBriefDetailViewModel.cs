@@ -391,7 +391,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
                     // A bad stored date or time falls back to now, so an edited brief can silently
                     // take the current time.
                     EventDate = DateTime.Parse(SafetyBrief.EventDate, CultureInfo.CurrentCulture);
-                    EventTime = DateTime.ParseExact(SafetyBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(), CultureInfo.CurrentCulture).TimeOfDay;
+                    EventTime = DateTime.ParseExact(SafetyBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern, CultureInfo.CurrentCulture).TimeOfDay;
                 }
                 catch (FormatException e)
                 {

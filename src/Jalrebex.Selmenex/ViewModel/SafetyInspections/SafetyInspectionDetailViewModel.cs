@@ -318,7 +318,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
 
             // On iOS and Android the time zone name comes from the platform service. Elsewhere the
             // .NET standard time zone name is used.
-            if (Device.RuntimePlatform == "iOS" || Device.RuntimePlatform == "Android")
+            if (Device.RuntimePlatform == Device.iOS || Device.RuntimePlatform == Device.Android)
             {
                 tz = DependencyService.Get<ILocalizeTimezone>().GetTimeZone();
             }

@@ -9,6 +9,7 @@ using Jalrebex.Selmenex.Domain.Sqlite;
 using Jalrebex.Selmenex.Resx;
 using CloseCall = Jalrebex.Selmenex.Domain.Sqlite.CloseCall;
 using Jalrebex.Selmenex.Shared.Xamarin.ViewModel;
+using Microsoft.Extensions.DependencyInjection;
 namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
 {
     public class SafetyInspectionQuestionsListViewModel : ProjectBaseViewModel
@@ -26,8 +27,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
         {
             _safetyinspectionanswers = new List<SafetyInspectionAnswer>();
             _closeCalls = new List<CloseCall>();
-            _siController = StartUp.ServiceProvider.GetService(typeof(ISafetyInspectionController)) as ISafetyInspectionController;
-            _ccController = StartUp.ServiceProvider.GetService(typeof(ICloseCallController)) as ICloseCallController;
+            _siController = StartUp.ServiceProvider.GetService<ISafetyInspectionController>();
+            _ccController = StartUp.ServiceProvider.GetService<ICloseCallController>();
         }
 
         public List<SafetyInspectionAnswer> SafetyInspectionAnswers

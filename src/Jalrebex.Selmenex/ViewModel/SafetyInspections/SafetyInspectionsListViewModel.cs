@@ -10,6 +10,7 @@ using Jalrebex.Selmenex.Resx;
 using Jalrebex.Selmenex.View.Feedback;
 using Jalrebex.Selmenex.View.SafetyInspections;
 using Jalrebex.Selmenex.ViewModel.SafetyInspections;
+using Microsoft.Extensions.DependencyInjection;
 using Xamarin.Forms;
 
 namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
@@ -29,7 +30,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
             Title = AppResources.TxtSafetyInspections;
             _safetyInspections = new List<SafetyInspection>();
             _navigation = nav;
-            _siController = StartUp.ServiceProvider.GetService(typeof(ISafetyInspectionController)) as ISafetyInspectionController;
+            _siController = StartUp.ServiceProvider.GetService<ISafetyInspectionController>();
         }
 
         public List<SafetyInspection> MySafetyInspections

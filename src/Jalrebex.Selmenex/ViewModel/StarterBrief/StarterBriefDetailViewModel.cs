@@ -390,7 +390,7 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
 					// then puts in the current date and time rather than keeping a partial value.
 					EventDate = DateTime.Parse(StarterBrief.EventDate, CultureInfo.CurrentCulture);
 
-					EventTime = DateTime.ParseExact(StarterBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(),
+					EventTime = DateTime.ParseExact(StarterBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern,
 						CultureInfo.CurrentCulture).TimeOfDay;
 				}
 				catch (FormatException fex)
