@@ -454,22 +454,22 @@ namespace Jalrebex.Selmenex.ViewModel
         /// </summary>
         private void GetCompanies()
         {
-            List<string> l;
+            List<string> companies;
             // With no companies known locally, the list holds just the default company, so the
             // picker is never empty.
             if(!this._organizationalController.HasCompanies())
             {
-                l = new List<string>();
-                l.Add(DbConstants.Defaults.Company);
+                companies = new List<string>();
+                companies.Add(DbConstants.Defaults.Company);
             }
             else
             {
                 // Company descriptions are copied into a list so the binding gets a fixed
                 // snapshot.
-                l = this._organizationalController.CompanyDescriptions().ToList();
+                companies = this._organizationalController.CompanyDescriptions().ToList();
             }
            
-            this.Companies = l;
+            this.Companies = companies;
         }
 
         /// <summary>

@@ -240,11 +240,11 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
                 // Only the first entity named "sitetype" is used. If there is none, SiteTypes
                 // keeps its earlier list, which is empty from the constructor. Failures are
                 // tracked, not rethrown.
-                var siteConnections = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "sitetype");
+                var siteTypes = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "sitetype");
 
-                if (siteConnections != null)
+                if (siteTypes != null)
                 {
-                    SiteTypes = siteConnections.Items.Select(st => st.Description).ToList();
+                    SiteTypes = siteTypes.Items.Select(st => st.Description).ToList();
                 }
             }
             catch (Exception ex)
@@ -598,9 +598,9 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
             {
                 // Only checked items are kept. For example, 5 offered and 2 checked gives " 2 "
                 // followed by TxtLsrsSelected, with a leading space.
-                var tmp = nVM.LifeSavingRuleItems.Where(p => p.IsChecked == true).ToList();
-                this.SelectedLsr = $" {tmp.Count()} {AppResources.TxtLsrsSelected}";
-                this.LifeSavingRuleItems = tmp;
+                var checkedRules = nVM.LifeSavingRuleItems.Where(p => p.IsChecked == true).ToList();
+                this.SelectedLsr = $" {checkedRules.Count()} {AppResources.TxtLsrsSelected}";
+                this.LifeSavingRuleItems = checkedRules;
             }
         }
     }

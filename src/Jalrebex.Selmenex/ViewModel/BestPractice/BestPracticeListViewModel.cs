@@ -83,8 +83,8 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
             // BestPractices is never null, since the constructor sets it and only non-null lists
             // replace it. For example, 3 items enable submit with "TxtYouHave 3
             // TxtBestPracticesToSubmit", and 0 disables it.
-            var tmp = BestPractices.Count;
-            if (tmp > 0)
+            var count = BestPractices.Count;
+            if (count > 0)
             {
                 SubmitBtnIsEnabled = true;
             }
@@ -92,7 +92,7 @@ namespace Jalrebex.Selmenex.ViewModel.BestPractice
             {
                 SubmitBtnIsEnabled = false;
             }
-            TotalBPItems = $"{AppResources.TxtYouHave} {tmp} {AppResources.TxtBestPracticesToSubmit}";
+            TotalBPItems = $"{AppResources.TxtYouHave} {count} {AppResources.TxtBestPracticesToSubmit}";
         }
 
         /// <summary>

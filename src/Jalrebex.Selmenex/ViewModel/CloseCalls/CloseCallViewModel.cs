@@ -32,7 +32,7 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
         private DateTime _closeCallDate;
         private TimeSpan _closeCallTime;
 
-        private CloseCall _closecall;
+        private CloseCall _closeCall;
 
         // Combobox fields
         private string _selectedDivision;
@@ -41,7 +41,7 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
         private string _selectedProject;
         private List<string> _projectOptions;
 
-        private string _closeCalllocation;
+        private string _closeCallLocation;
 
         private List<string> _sitetypes;
         private string _selectedSiteType;
@@ -123,10 +123,10 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
 
         public CloseCall CloseCall
         {
-            get => _closecall;
+            get => _closeCall;
             set
             {
-                _closecall = value;
+                _closeCall = value;
                 OnPropertyChanged(nameof(CloseCall));
             }
         }
@@ -173,10 +173,10 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
 
         public string CloseCallLocation
         {
-            get => _closeCalllocation;
+            get => _closeCallLocation;
             set
             {
-                _closeCalllocation = value;
+                _closeCallLocation = value;
                 OnPropertyChanged(nameof(CloseCallLocation));
             }
         }
@@ -359,10 +359,10 @@ namespace Jalrebex.Selmenex.ViewModel.CloseCalls
                 ProjectOptions.Clear();
                 // First throws if no division has this description, so SelectedDivision must come
                 // from DivisionOptions.
-                var selectedeDivision = Divisions.First(p => p.Description == SelectedDivision);
-                if (selectedeDivision != null && selectedeDivision.Projects != null)
+                var selectedDivision = Divisions.First(p => p.Description == SelectedDivision);
+                if (selectedDivision != null && selectedDivision.Projects != null)
                 {
-                    ProjectOptions = selectedeDivision.Projects.Select(p => p.Description).ToList();
+                    ProjectOptions = selectedDivision.Projects.Select(p => p.Description).ToList();
                 }
             }
         }

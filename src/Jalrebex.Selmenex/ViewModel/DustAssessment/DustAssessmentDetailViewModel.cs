@@ -523,22 +523,22 @@ namespace Jalrebex.Selmenex.ViewModel.DustAssessment
         private DescribedEntityDto GetAssessmentStatus(int statusId)
         {
             // Throws if the "assessmentstatus" entity is missing from the application document.
-            var assesmentStatuses = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "assessmentstatus").Items;
+            var assessmentStatuses = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "assessmentstatus").Items;
 
             // Identities are stored as strings, so the int id is compared by its text, for example
             // 3 against "3".
-            var status = assesmentStatuses.FirstOrDefault(p => p.Identity == statusId.ToString());
+            var status = assessmentStatuses.FirstOrDefault(p => p.Identity == statusId.ToString());
 
             if (status is not null)
             {
                 // A copy is returned, so changes to the result do not touch the shared application
                 // document.
-                var attachment = new DescribedEntityDto
+                var statusCopy = new DescribedEntityDto
                 {
                     Identity = status.Identity,
                     Description = status.Description,
                 };
-                return attachment;
+                return statusCopy;
             }
 
             return null;
@@ -678,16 +678,16 @@ namespace Jalrebex.Selmenex.ViewModel.DustAssessment
             DustAssessment.Comments = Comments ?? string.Empty;
             DustAssessment.Briefed = Briefed.ToString();
 
-            string location = TimeZoneInfo.Local.StandardName;
+            string timeZone = TimeZoneInfo.Local.StandardName;
 
             // Only iOS and Android use the platform timezone service; other platforms keep the
             // .NET standard name.
             if (Device.RuntimePlatform == Device.iOS || Device.RuntimePlatform == Device.Android)
             {
-                location = DependencyService.Get<ILocalizeTimezone>().GetTimeZone();
+                timeZone = DependencyService.Get<ILocalizeTimezone>().GetTimeZone();
             }
 
-            DustAssessment.TimeZone = location;
+            DustAssessment.TimeZone = timeZone;
 
             var division = Divisions.FirstOrDefault(d => d.Description == SelectedDivision);
             // Throws if the selected division is no longer in Divisions; the same applies to the

@@ -659,9 +659,9 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 
             if (nVM.PageClosedTask.IsCompleted)
             {
-                var dirtyLifeSavingRules = nVM.LifeSavingRuleItems.Where(r => r.IsChecked).ToList();
-                SelectedLsr = $" {dirtyLifeSavingRules.Count()} {AppResources.TxtLsrsSelected}";
-                LifeSavingRuleItems = dirtyLifeSavingRules;
+                var checkedLifeSavingRules = nVM.LifeSavingRuleItems.Where(r => r.IsChecked).ToList();
+                SelectedLsr = $" {checkedLifeSavingRules.Count()} {AppResources.TxtLsrsSelected}";
+                LifeSavingRuleItems = checkedLifeSavingRules;
             }
         }
 

@@ -62,10 +62,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 
         public async Task PopulateList()
         {
-            var temp = await _sbController.GetAll();
-            if (temp != null)
+            var items = await _sbController.GetAll();
+            if (items != null)
             {
-                SafetyBriefs = temp;
+                SafetyBriefs = items;
             }
             SubmitBtnEnabled();
         }

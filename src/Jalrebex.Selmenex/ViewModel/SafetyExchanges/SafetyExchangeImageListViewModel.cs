@@ -179,10 +179,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
 
                 // The stream is taken before the file is disposed and read afterwards in
                 // ImageToByteArray.
-                using var ufile = photo.GetStream();
+                using var stream = photo.GetStream();
 
                 photo.Dispose();
-                var page = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(ufile),
+                var page = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(stream),
                     new FeatureImage { ParentId = ParentSafetyExchange.SafetyExchangeId }));
                 await _navigation.PushModalAsync(page, false);
             }

@@ -240,10 +240,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
         }
         private bool DateConsistent()
         {
-            var nowTime = SafetyInspectionTime.ToString("g");
+            var time = SafetyInspectionTime.ToString("g");
             // Returns false only when the chosen date plus time is later than the current moment.
             // A time equal to now still passes.
-            return ((SafetyInspectionDate.Date + TimeSpan.Parse(nowTime)) > DateTimeOffset.Now) ? false : true;
+            return ((SafetyInspectionDate.Date + TimeSpan.Parse(time)) > DateTimeOffset.Now) ? false : true;
         }
         private bool IsFormValid()
         {
@@ -302,10 +302,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
             if (SafetyInspection == null)
                 SafetyInspection = new Domain.Sqlite.SafetyInspection();
 
-            var nowtime = SafetyInspectionTime.ToString("g");
+            var time = SafetyInspectionTime.ToString("g");
             // The local date and time are stored as a round-trip "O" string with the device
             // offset. For example, 14:30 at +10:00 gives "…T14:30:00.0000000+10:00".
-            var hereTime = (DateTimeOffset)DateTime.SpecifyKind(SafetyInspectionDate.Date + TimeSpan.Parse(nowtime), DateTimeKind.Local);
+            var hereTime = (DateTimeOffset)DateTime.SpecifyKind(SafetyInspectionDate.Date + TimeSpan.Parse(time), DateTimeKind.Local);
             SafetyInspection.InspectionDate = hereTime.ToString("O");
             SafetyInspection.SiteType = SelectedSiteType;
             SafetyInspection.Location = SafetyInspectionLocation;

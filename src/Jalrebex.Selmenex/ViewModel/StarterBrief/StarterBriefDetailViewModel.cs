@@ -277,10 +277,10 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
 			{
 				// Site types come from the "sitetype" entity in the application document. If that
 				// entity is missing, the list stays empty.
-				var lifesavingRules = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "sitetype");
-				if (lifesavingRules != null)
+				var siteTypes = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "sitetype");
+				if (siteTypes != null)
 				{
-                    SiteTypes = lifesavingRules.Items.Select(st => st.Description).ToList();
+                    SiteTypes = siteTypes.Items.Select(st => st.Description).ToList();
 				}
 			}
 			catch (Exception ex)
@@ -415,11 +415,11 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
 			{
 				StarterBrief = new Domain.Sqlite.StarterBrief();
 			}
-			string _time = EventTime.ToString("g");
+			string time = EventTime.ToString("g");
 			// EventTime goes through its general "g" text form and back through TimeSpan.Parse
 			// before being added to the date. Marking the sum Local makes the DateTimeOffset carry
 			// this phone's own UTC offset, so the saved time is the local wall-clock time.
-			DateTimeOffset dto = (DateTimeOffset)DateTime.SpecifyKind(EventDate.Date.Date + TimeSpan.Parse(_time), DateTimeKind.Local);
+			DateTimeOffset dto = (DateTimeOffset)DateTime.SpecifyKind(EventDate.Date.Date + TimeSpan.Parse(time), DateTimeKind.Local);
 
             // "t" writes the short time in the current culture. Initialize parses it with the
             // current ShortTimePattern, so a culture change between save and load lands in its
@@ -496,10 +496,10 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
 		/// </summary>
 		public bool DateConsistent()
 		{
-			string _time = EventTime.ToString("g");
+			string time = EventTime.ToString("g");
 			// This uses the same date-plus-time sum as Save. A time even one minute past now
 			// returns false, and the save is refused with the future-time message.
-			if ((DateTimeOffset)(EventDate.Date.Date + TimeSpan.Parse(_time)) > DateTimeOffset.Now)
+			if ((DateTimeOffset)(EventDate.Date.Date + TimeSpan.Parse(time)) > DateTimeOffset.Now)
 			{
 				return false;
 			}

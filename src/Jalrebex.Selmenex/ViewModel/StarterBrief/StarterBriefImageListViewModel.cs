@@ -240,12 +240,12 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
                     return;
                 }
 
-                using var img1 = file.GetStream();
+                using var stream = file.GetStream();
                 file.Dispose();
 
                 // The new image carries only its parent id here; the drawing page receives the
                 // picked bytes with it.
-                var drawerPage = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(img1), new FeatureImage() { ParentId = ParentStarterBrief.Id }));
+                var drawerPage = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(stream), new FeatureImage() { ParentId = ParentStarterBrief.Id }));
 
                 await Xamarin.Forms.Application.Current.MainPage.Navigation.PushModalAsync(drawerPage, false);
 

@@ -68,10 +68,10 @@ namespace Jalrebex.Selmenex.ViewModel.StarterBrief
         /// </summary>
         public async void PopulateList()
         {
-            var temp = await _sbController.GetAll();
-            if (temp != null)
+            var items = await _sbController.GetAll();
+            if (items != null)
             {
-                StarterBriefs = temp;
+                StarterBriefs = items;
             }
             SubmitBtnEnabled();
         }

@@ -114,9 +114,9 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
         {
             var popups = _parent.Navigation.ModalStack.Count();
 
-            var RootPage = Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.OfType<Selmenex.Root.RootPage>();
+            var rootPages = Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.OfType<Selmenex.Root.RootPage>();
 
-            if (RootPage.Any())
+            if (rootPages.Any())
             {
                 popups -= 1;
             }
@@ -199,13 +199,13 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
             {
                 // Only modal pages with a title are counted, plus one. For example, 2 titled pages
                 // gives 3 pops, and "Update Hub" is sent after each pop.
-                var page = this._parent.Navigation.ModalStack.Count(p => p.Title != null);
+                var pageCount = this._parent.Navigation.ModalStack.Count(p => p.Title != null);
 
-                if (page > 0)
+                if (pageCount > 0)
                 {
-                    page += 1;
+                    pageCount += 1;
 
-                    for (int i = 0; i < page; i++)
+                    for (int i = 0; i < pageCount; i++)
                     {
                         await Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync();
 

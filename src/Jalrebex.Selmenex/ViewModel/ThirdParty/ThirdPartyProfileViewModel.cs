@@ -170,13 +170,13 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
             {
                 // Only modal pages with a title are counted, plus one, but never more than the
                 // stack holds. For example, 1 titled page of 2 gives 2 pops.
-                var page = _navigation.ModalStack.Count(p => p.Title != null);
+                var pageCount = _navigation.ModalStack.Count(p => p.Title != null);
 
-                if (page > 0)
+                if (pageCount > 0)
                 {
-                    page = Math.Min(page + 1, Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count);
+                    pageCount = Math.Min(pageCount + 1, Xamarin.Forms.Application.Current.MainPage.Navigation.ModalStack.Count);
 
-                    for (int i = 0; i < page; i++)
+                    for (int i = 0; i < pageCount; i++)
                     {
                         await Xamarin.Forms.Application.Current.MainPage.Navigation.PopModalAsync();
                     }

@@ -253,7 +253,7 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
         /// </summary>
         private async Task<bool> IsValidEmail(string strIn)
         {
-            bool invalid = false;
+            bool isValid = false;
             if (string.IsNullOrEmpty(strIn))
             {
                 return false;
@@ -266,14 +266,14 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
                 await Task.Run(
                     () =>
                         {
-                            invalid = Regex.IsMatch(
+                            isValid = Regex.IsMatch(
                                 strIn,
                                 @"^(?(\"")(\"".+?(?<!\\)\""@)|(([0-9a-z]((\.(?!\.))|[-!#\$%&'\*\+/=\?\^`\{\}\|~\w])*)(?<=[0-9a-z])@))"
                                 + @"(?(\[)(\[(\d{1,3}\.){3}\d{1,3}\])|(([0-9a-z][-\w]*[0-9a-z]*\.)+[a-z0-9][\-a-z0-9]{0,22}[a-z0-9]))$",
                                 RegexOptions.IgnoreCase,
                                 TimeSpan.FromMilliseconds(250));
                         });
-                return invalid;
+                return isValid;
             }
             catch (RegexMatchTimeoutException)
             {

@@ -21,41 +21,41 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
     /// </summary>
     public class VehicleInspectionQuestionsListViewModel : ProjectBaseViewModel
     {
-        private List<VehicleInspectionAnswer> _Vehicleinspectionanswers;
-        public List<Domain.Model.VIQuestionConfig> _VIQuestionConfig;
+        private List<VehicleInspectionAnswer> _vehicleInspectionAnswers;
+        public List<Domain.Model.VIQuestionConfig> _viQuestionConfig;
         private List<CloseCall> _closeCalls;
-        private Selmenex.Domain.Sqlite.VehicleInspection _VehicleInspection;
+        private Selmenex.Domain.Sqlite.VehicleInspection _vehicleInspection;
         private Selmenex.Core.Controllers.IVehicleInspectionController _viController;
 
         public VehicleInspectionQuestionsListViewModel() : base()
         {
-            _Vehicleinspectionanswers = new List<VehicleInspectionAnswer>();
+            _vehicleInspectionAnswers = new List<VehicleInspectionAnswer>();
             _closeCalls = new List<CloseCall>();
             _viController = StartUp.ServiceProvider.GetService<Core.Controllers.IVehicleInspectionController>();
         }
 
         public List<VehicleInspectionAnswer> VehicleInspectionAnswers
         {
-            get => _Vehicleinspectionanswers;
+            get => _vehicleInspectionAnswers;
             set
             {
-                if (_Vehicleinspectionanswers == value)
+                if (_vehicleInspectionAnswers == value)
                     return;
 
-                _Vehicleinspectionanswers = value;
+                _vehicleInspectionAnswers = value;
                 OnPropertyChanged(nameof(VehicleInspectionAnswers));
             }
         }
 
         public List<Domain.Model.VIQuestionConfig> VIQuestionConfigs
         {
-            get => _VIQuestionConfig;
+            get => _viQuestionConfig;
             set
             {
-                if (_VIQuestionConfig == value)
+                if (_viQuestionConfig == value)
                     return;
 
-                _VIQuestionConfig = value;
+                _viQuestionConfig = value;
                 OnPropertyChanged(nameof(VIQuestionConfigs));
             }
         }
@@ -80,7 +80,7 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
         /// </summary>
         public async Task Configure(int id, List<int> headersIds)
         {
-            _VehicleInspection = await _viController.GetById(id);
+            _vehicleInspection = await _viController.GetById(id);
             await this.GetDivisions();
 
             await GetVIQuestions(headersIds);
@@ -106,7 +106,7 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
         /// </summary>
         public async Task Save()
         {
-            foreach (var item in _Vehicleinspectionanswers)
+            foreach (var item in _vehicleInspectionAnswers)
             {
                 if (item.VehicleInspectionAnswerId < 1)
                 {
@@ -126,13 +126,13 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
         /// </summary>
         private async Task GetVIQuestions(List<int> headersIds)
         {
-            _VIQuestionConfig = new List<VIQuestionConfig>();
+            _viQuestionConfig = new List<VIQuestionConfig>();
 
             // Get from Relationship which Headers do we need to query
             var headerDescriptions = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "viquestionheader").Items.Where(t => headersIds.Contains(int.Parse(t.Identity)));
 
             // Relationship to Questions
-            var ViHeaderRelationship = App.DataContainer.ApplicationDocument.Relationships.FirstOrDefault(p => p.Name == "viquestionheader->viquestion")?.Items;
+            var viHeaderRelationship = App.DataContainer.ApplicationDocument.Relationships.FirstOrDefault(p => p.Name == "viquestionheader->viquestion")?.Items;
 
             // All the Questions
             var allVIQuestions = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "viquestion").Items;
@@ -142,12 +142,12 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
 
                 // Joins the relationship links of this header to the question entities by
                 // identity. A link with no matching question yields nothing.
-                var questions = ViHeaderRelationship.Where(m => m.LeftIdentity == header.Identity).Select(headerqs => allVIQuestions.Where(u => u.Identity == headerqs.RightIdentity)).SelectMany(t => t);
+                var questions = viHeaderRelationship.Where(m => m.LeftIdentity == header.Identity).Select(headerqs => allVIQuestions.Where(u => u.Identity == headerqs.RightIdentity)).SelectMany(t => t);
 
                 foreach (var s in questions)
                 {
-                    // Get the configId from this Relationship relationship on ViHeaderRelationship
-                    int configId = int.Parse(ViHeaderRelationship.FirstOrDefault(p => p.LeftIdentity == header.Identity && p.RightIdentity == s.Identity).Identity);
+                    // Get the configId from this Relationship relationship on viHeaderRelationship
+                    int configId = int.Parse(viHeaderRelationship.FirstOrDefault(p => p.LeftIdentity == header.Identity && p.RightIdentity == s.Identity).Identity);
 
                     int headerId = int.Parse(header.Identity);
                     int questionId = int.Parse(s.Identity);
@@ -165,24 +165,24 @@ namespace Jalrebex.Selmenex.ViewModel.VehicleInspections
 
         /// <summary>
         /// Builds a near-miss from the loaded inspection. It needs Configure to have run so that
-        /// _VehicleInspection and Divisions are set.
+        /// _vehicleInspection and Divisions are set.
         /// </summary>
         private async Task CreateCloseCallFromInspection(string ccDetail)
         {
 
-            Division division = Divisions.FirstOrDefault(p => p.Id == _VehicleInspection.DivisionId);
+            Division division = Divisions.FirstOrDefault(p => p.Id == _vehicleInspection.DivisionId);
 
             List<DescribedEntityDto> siteTypes = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "sitetype").Items;
 
             CloseCall cc = new CloseCall
             {
-                EventDate = DateTime.Parse(_VehicleInspection.InspectionDate).ToString("O"),
-                EventTime = DateTime.Parse(_VehicleInspection.InspectionDate).ToString("t"),
+                EventDate = DateTime.Parse(_vehicleInspection.InspectionDate).ToString("O"),
+                EventTime = DateTime.Parse(_vehicleInspection.InspectionDate).ToString("t"),
                 Description = ccDetail,
                 Division = division.Description,
-                Project = division.Projects.FirstOrDefault(p => p.Id == _VehicleInspection.ProjectId).Description,
+                Project = division.Projects.FirstOrDefault(p => p.Id == _vehicleInspection.ProjectId).Description,
                 Status = App.DataContainer.ApplicationDocument.Entities.FirstOrDefault(p => p.Name == "resolutionstatus").Items.First().Description,
-                TimeZone = _VehicleInspection.TimeZone,
+                TimeZone = _vehicleInspection.TimeZone,
                 UniqueId = Guid.NewGuid().ToString(),
                 Resolution = string.Empty,
                 Latitude = string.Empty,
