@@ -243,11 +243,9 @@ public class CloseCallImageListViewModel : BaseViewModel
             return new byte[0];
         }
 
-        var img = CrossMedia.Current;
-
         MediaFile? m = null;
 
-        m = await img.TakePhotoAsync(new StoreCameraMediaOptions
+        m = await CrossMedia.Current.TakePhotoAsync(new StoreCameraMediaOptions
         {
             AllowCropping = true,
             PhotoSize = PhotoSize.Medium,

@@ -34,8 +34,7 @@ namespace Jalrebex.Selmenex.ViewModel.Home
             {
             // Resolved on each call from DependencyService, which needs an IUpdateOnLoad
             // registration on the platform.
-            IUpdateOnLoad ego = DependencyService.Get<IUpdateOnLoad>();
-            await ego.CheckforUpdates();
+            await DependencyService.Get<IUpdateOnLoad>().CheckforUpdates();
             }
 
 		}
