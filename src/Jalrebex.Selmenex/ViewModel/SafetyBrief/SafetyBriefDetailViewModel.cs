@@ -391,7 +391,7 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
                     // A bad stored date or time falls back to now, so an edited brief can silently
                     // take the current time.
                     EventDate = DateTime.Parse(SafetyBrief.EventDate, CultureInfo.CurrentCulture);
-                    EventTime = DateTime.ParseExact(SafetyBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern.ToString(), CultureInfo.CurrentCulture).TimeOfDay;
+                    EventTime = DateTime.ParseExact(SafetyBrief.EventTime, CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern, CultureInfo.CurrentCulture).TimeOfDay;
                 }
                 catch (FormatException e)
                 {
@@ -659,9 +659,9 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyBrief
 
             if (nVM.PageClosedTask.IsCompleted)
             {
-                var dirtyLifeSavingRules = nVM.LifeSavingRuleItems.Where(r => r.IsChecked).ToList();
-                SelectedLsr = $" {dirtyLifeSavingRules.Count()} {AppResources.TxtLsrsSelected}";
-                LifeSavingRuleItems = dirtyLifeSavingRules;
+                var checkedLifeSavingRules = nVM.LifeSavingRuleItems.Where(r => r.IsChecked).ToList();
+                SelectedLsr = $" {checkedLifeSavingRules.Count()} {AppResources.TxtLsrsSelected}";
+                LifeSavingRuleItems = checkedLifeSavingRules;
             }
         }
 

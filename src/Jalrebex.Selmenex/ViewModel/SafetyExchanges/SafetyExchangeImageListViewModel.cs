@@ -117,8 +117,6 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
                     status = await Permissions.RequestAsync<Permissions.Camera>();
                 if (status == PermissionStatus.Granted)
                 {
-                    // FireUpCamera returns an empty array when there is no camera or the capture
-                    // is cancelled, and the drawing page still opens with those bytes.
                     img.Data = await FireUpCamera();
                     // An empty array means the camera was cancelled or is missing, so no drawing page opens.
                     if (img.Data.Length == 0)
@@ -181,10 +179,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyExchanges
 
                 // The stream is taken before the file is disposed and read afterwards in
                 // ImageToByteArray.
-                using var ufile = photo.GetStream();
+                using var stream = photo.GetStream();
 
                 photo.Dispose();
-                var page = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(ufile),
+                var page = new NavigationPage(new FeatureImageDrawingPage(ImageToByteArray(stream),
                     new FeatureImage { ParentId = ParentSafetyExchange.SafetyExchangeId }));
                 await _navigation.PushModalAsync(page, false);
             }
