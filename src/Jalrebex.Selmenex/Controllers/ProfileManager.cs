@@ -183,11 +183,8 @@ namespace Jalrebex.Selmenex.Controllers
         {
             // App.Profile and the data container are updated only when SaveCompleted fires. After
             // that, SaveComplete is raised if anything has subscribed.
-            EventHandler<ProfileManagerEventArgs> saved = null;
-            saved = (s, e) =>
+            App.ProfileManager.SaveCompleted += (s, e) =>
             {
-                // Detached as it runs, so it serves this one save and is not run again by later ones.
-                App.ProfileManager.SaveCompleted -= saved;
                 App.Profile = e.Profile;
                 App.DataContainer.UpdateProfile(e.Profile);
                 if (SaveComplete != null)
@@ -195,7 +192,6 @@ namespace Jalrebex.Selmenex.Controllers
                     SaveComplete(this, new EventArgs());
                 }
             };
-            App.ProfileManager.SaveCompleted += saved;
 
             await App.ProfileManager.SaveAsync(profile);
         }

@@ -47,7 +47,10 @@ namespace Jalrebex.Selmenex.Manager
             // The stored profile becomes whatever Save returns, which may differ from the
             // argument.
             _profile = await Save(profile);
-            SaveCompleted?.Invoke(this, new ProfileManagerEventArgs(_profile));
+            // Each handler is attached for the save that follows it, so it is run once and dropped.
+            var saveCompleted = SaveCompleted;
+            SaveCompleted = null;
+            saveCompleted?.Invoke(this, new ProfileManagerEventArgs(_profile));
         }
 
         public async Task LoadAsync()

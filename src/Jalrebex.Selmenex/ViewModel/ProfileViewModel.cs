@@ -414,12 +414,9 @@ namespace Jalrebex.Selmenex.ViewModel
         internal async Task Save()
         {
             // The handler is attached before SaveAsync so that a SaveCompleted raised during the
-            // save is caught. Each call to Save attaches its own handler, which detaches itself.
-            EventHandler<ProfileManagerEventArgs> saved = null;
-            saved = (s, e) =>
+            // save is caught. SaveAsync runs it for this save only.
+            App.ProfileManager.SaveCompleted += (s, e) =>
                 {
-                    // Detached as it runs, so it serves this one save and is not run again by later ones.
-                    App.ProfileManager.SaveCompleted -= saved;
                     App.Profile = e.Profile;
                     App.CurrentApplicationConfiguration = Developer.CreateApplicationSetting();
                     App.ApplicationConfiguration = Developer.CreateApplicationConfiguration();
@@ -444,7 +441,6 @@ namespace Jalrebex.Selmenex.ViewModel
                         this.SaveComplete(this, new EventArgs());
                     }
                 };
-            App.ProfileManager.SaveCompleted += saved;
 
             await App.ProfileManager.SaveAsync(Profile);
         }

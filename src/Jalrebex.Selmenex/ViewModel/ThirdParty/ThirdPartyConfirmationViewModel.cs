@@ -131,11 +131,8 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
         {
             // The handler must be attached before SaveAsync so that it sees the completion of this
             // save.
-            EventHandler<ProfileManagerEventArgs> saved = null;
-            saved = (s, e) =>
+            App.ProfileManager.SaveCompleted += (s, e) =>
             {
-                // Detached as it runs, so it serves this one save and is not run again by later ones.
-                App.ProfileManager.SaveCompleted -= saved;
                 App.Profile = e.Profile;
                 // The settings are recreated first, because the authentication type and server
                 // type set below would otherwise be replaced.
@@ -162,7 +159,6 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
                     SaveComplete(this, new EventArgs());
                 }
             };
-            App.ProfileManager.SaveCompleted += saved;
             await App.ProfileManager.SaveAsync(_profile);
         }
 

@@ -355,11 +355,8 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
         /// </summary>
         private async Task SaveProfile()
         {
-            EventHandler<ProfileManagerEventArgs> saved = null;
-            saved = (s, e) =>
+            App.ProfileManager.SaveCompleted += (s, e) =>
                 {
-                    // Detached as it runs, so it serves this one save and is not run again by later ones.
-                    App.ProfileManager.SaveCompleted -= saved;
                     // Save the profile issued to the app object
                     App.Profile = e.Profile;
                     App.CurrentApplicationConfiguration = Config.Developer.CreateApplicationSetting();
@@ -384,7 +381,6 @@ namespace Jalrebex.Selmenex.ViewModel.ThirdParty
                         SaveComplete(this, new EventArgs());
                     }
                 };
-            App.ProfileManager.SaveCompleted += saved;
 
             // Tell the controller to save the profile
             await App.ProfileManager.SaveAsync(_profile);
