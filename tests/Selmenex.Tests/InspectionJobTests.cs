@@ -45,11 +45,13 @@ namespace Selmenex.Tests
             await app.InitializeAsync();
             try
             {
-                var screen = app.Run(SignIn.Concat(NewSafetyInspection).Concat(new[] { "pick 2 No", "type 3 broken", "pick 4 Yes", "tap Save" }).ToArray());
+                // Images saves the answers first without writing their close calls; Save writes them.
+                var screen = app.Run(SignIn.Concat(NewSafetyInspection).Concat(new[] { "pick 2 No", "type 3 broken", "pick 4 Yes", "tap Images", "back", "tap Save" }).ToArray());
                 Assert.Contains("Raise a close call from this inspection?", screen);
 
                 screen = app.Run("wait 2000", "answer OK", "tap Close calls");
                 Assert.Contains("PPE - Hard hats worn - No (broken)", Last(screen));
+                Assert.Contains("You have 1 close calls to submit", Last(screen));
             }
             finally
             {

@@ -91,8 +91,10 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
 
         public async Task Save(bool createCCs)
         {
-            // Only this save's close calls are queued; the caller reads them after it returns.
-            SICloseCalls.Clear();
+            // Close calls written by an earlier save (they have a CloseCallId) leave the queue;
+            // unwritten ones queued by a save without createCCs stay, so the caller still sees
+            // them after this save writes them.
+            SICloseCalls.RemoveAll(cc => cc.CloseCallId > 0);
             foreach (var answer in _safetyinspectionanswers)
             {
                 // An id below 1 marks an answer not yet stored, so it is added; stored answers are
@@ -112,7 +114,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
                 }
             }
             // Close calls are always collected in SICloseCalls during the loop but only written
-            // when createCCs is true, after all answers are saved.
+            // when createCCs is true, after all answers are saved, together with any left queued
+            // by an earlier save without createCCs.
             if (createCCs)
             {
                 await CreateCloseCalls();
@@ -214,8 +217,8 @@ namespace Jalrebex.Selmenex.ViewModel.SafetyInspections
         }
 
         /// <summary>
-        /// Adds each queued close call one at a time; Save empties the queue first, so a second
-        /// Save call does not send earlier ones again.
+        /// Adds each queued close call one at a time; each gets its CloseCallId on insert, and the
+        /// next Save drops written ones from the queue, so a second Save does not send them again.
         /// </summary>
         private async Task CreateCloseCalls()
         {
